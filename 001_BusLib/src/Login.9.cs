@@ -292,5 +292,70 @@ namespace BusLib
         }
 
         #endregion
+
+        #region Stone Mails
+
+        public string GetEmailBody_AddToCart(DataTable dtStones, string Party_ID)
+        {
+            return SendStoneEmail(BOEmailSettings.EmailType.AddToCart, "Stones Added To Your Cart", "The stones below have been added to your cart.", dtStones, Party_ID);
+        }
+
+        public string GetEmailBody_AddToWishlist(DataTable dtStones, string Party_ID)
+        {
+            return SendStoneEmail(BOEmailSettings.EmailType.AddToWishlist, "Stones Added To Your Wish List", "The stones below have been added to your wish list.", dtStones, Party_ID);
+        }
+
+        public string GetEmailBody_ConfirmOrder(DataTable dtStones, string Party_ID)
+        {
+            return SendStoneEmail(BOEmailSettings.EmailType.ConfirmOrder, "Your Order Is Confirmed", "Thank you for your order. The stones below are confirmed.", dtStones, Party_ID);
+        }
+
+        /// <summary>
+        /// The stone rows carry the party's EMAILID and PARTYNAME, which the procedure adds to
+        /// every row; the party's seller gets a blind copy, as in the other mails.
+        /// </summary>
+        private string SendStoneEmail(BOEmailSettings.EmailType pEmailType, string StrTitle, string StrText, DataTable dtStones, string Party_ID)
+        {
+            DataRow dr = dtStones.Rows[0];
+            return SendStoneEmail(pEmailType, StrTitle, StrText, Val.ToString(dr["PARTYNAME"]), Val.ToString(dr["EMAILID"]), dtStones, Party_ID);
+        }
+
+        private string SendStoneEmail(BOEmailSettings.EmailType pEmailType, string StrTitle, string StrText, string StrUserName, string EmailID, DataTable dtStones, string Party_ID)
+        {
+            CommonEmail _CommonEmail = new CommonEmail();
+            StringBuilder Body = new StringBuilder();
+            Body.Append("<div style=\"font-family:Verdana, Arial, Helvetica, sans-serif;font-size: 14px; font-weight: 600; text-align: left;\">Dear " + WebUtility.HtmlEncode(StrUserName) + ",</div>");
+            Body.Append("<div style=\"width: 100%;font-family:Verdana, Arial, Helvetica, sans-serif;font-size: 13px; font-weight: 400; padding: 12px 0px; letter-spacing: 1.2px;\">" + StrText + "</div>");
+            Body.Append("</div>");
+            Body.Append("</div>");
+            Body.Append("<div style=\"padding: 0 3%; overflow: auto;\">" + _CommonEmail.GetStoneBody(dtStones, "") + "</div>");
+
+            string strBody = SetEmailHeader(StrTitle) + Body.ToString() + SetEmailFooter();
+            string strSellerInfoEmailID = GetSellerDetail(Party_ID);
+            return _CommonEmail.SendGeneralEmail(pEmailType, EmailID, "", strSellerInfoEmailID, strBody, null);
+        }
+
+        public string GetEmailBody_Enquiry(string StockType, string EnquiryNo, string PartyName, string EmailID, DataTable dtStones)
+        {
+            return SendStoneEmail(BOEmailSettings.EmailType.Enquiry, "Your Enquiry No. " + WebUtility.HtmlEncode(EnquiryNo), "We have received your " + WebUtility.HtmlEncode(StockType) + " enquiry for the stones below and our team will get in touch with you shortly.", PartyName, EmailID, dtStones, "");
+        }
+
+        public string GetEmailBody_SendExcel(string ToEmailID, string Comment, string StrAttachment, string[] Seller, string Party_ID)
+        {
+            StringBuilder Body = new StringBuilder();
+            Body.Append("<div style=\"width: 100%;font-family:Verdana, Arial, Helvetica, sans-serif;font-size: 13px; font-weight: 400; padding: 12px 0px; letter-spacing: 1.2px;\">");
+            Body.Append("<p>Please find the stock list attached.</p>");
+            Body.Append("<p>" + WebUtility.HtmlEncode(Comment) + "</p>");
+            Body.Append("</div>");
+            Body.Append("</div>");
+            Body.Append("</div>");
+
+            string strBody = SetEmailHeader("Stock List From " + BOConfig.CompanyName) + Body.ToString() + SetEmailFooter(Seller);
+            CommonEmail _CommonEmail = new CommonEmail();
+            string strSellerInfoEmailID = GetSellerDetail(Party_ID);
+            return _CommonEmail.SendGeneralEmail(BOEmailSettings.EmailType.SendExcel, ToEmailID, "", strSellerInfoEmailID, strBody, StrAttachment);
+        }
+
+        #endregion
     }
 }

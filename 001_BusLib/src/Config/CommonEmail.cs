@@ -22,7 +22,7 @@ namespace BusLib.Config
         /// per stone and a totals row. Any exception is swallowed and gives an empty string, and
         /// OrderNo is not used.
         /// </summary>
-        private string GetStoneBody(System.Data.DataTable dtDiamonds, string OrderNo)
+        public string GetStoneBody(System.Data.DataTable dtDiamonds, string OrderNo)
         {
             string StrHtmlBody = string.Empty;
 
@@ -288,9 +288,9 @@ namespace BusLib.Config
         /// <summary>
         /// Sends a synchronous HTML mail using the settings for the chosen email type. Caller
         /// addresses are put ahead of the configured ones, and the result is "SUCCESS" or the
-        /// exception message. pStrFileName is not used.
+        /// exception message.
         /// </summary>
-        public String SendGeneralEmail(BusLib.Configuration.BOEmailSettings.EmailType pEmailType, string pStrToEmail, string pStrCCEmail, string pStrBCCEmail, string pStrBody, string pStrAttachment, string pStrFileName)
+        public String SendGeneralEmail(BusLib.Configuration.BOEmailSettings.EmailType pEmailType, string pStrToEmail, string pStrCCEmail, string pStrBCCEmail, string pStrBody, string pStrAttachment)
         {
             try
             {
@@ -361,10 +361,8 @@ namespace BusLib.Config
                         System.Net.NetworkCredential loginInfo = new System.Net.NetworkCredential(pClsProperty.SMTPEMAILUSERNAME, pClsProperty.SMTPEMAILPASSWORD);
                         smtp.Host = pClsProperty.SMTPHOST;
                         smtp.Port = pClsProperty.SMTPPORT;
-                        // UseDefaultCredentials is set to true, but the Credentials assignment
-                        // that follows replaces it with the configured login, so the order of
-                        // these two lines decides which login is sent.
-                        smtp.UseDefaultCredentials = true;
+                        // Set before Credentials, so the configured login is what gets sent.
+                        smtp.UseDefaultCredentials = false;
                         smtp.Credentials = loginInfo;
                         smtp.EnableSsl = pClsProperty.SMTPENABLESSL;
                         smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
