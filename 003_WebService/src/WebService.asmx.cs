@@ -18,7 +18,7 @@ namespace WebService
         public WebService()
         {
             BusLib.Config.BOConfig.ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["conn"].ToString();
-            BusLib.Config.BOConfig.ProviderName = "System.Data.SqlClient";
+            BusLib.Config.BOConfig.ProviderName = System.Configuration.ConfigurationManager.ConnectionStrings["conn"].ProviderName;
             BusLib.Config.BOConfig.Company_ID = "C162A0B4-847B-ED11-B5A1-BC8556DC00FD";
             BusLib.Config.BOConfig.CompanyName = "Sample Trading Co";
 
