@@ -65,6 +65,18 @@ namespace Tests
         }
 
         /// <summary>
+        /// Points BusLib, for a test that calls it directly, at the running service's database,
+        /// which listens on the port after the web server's.
+        /// </summary>
+        public static void UseDatabase()
+        {
+            BusLib.Config.BOConfig.ConnectionString = "Server=127.0.0.1;Port=" + (new Uri(Url).Port + 1) + ";Database=webservice;User ID=webservice;Password=webservice;";
+            BusLib.Config.BOConfig.ProviderName = "MySqlConnector";
+            BusLib.Config.BOConfig.Company_ID = "C162A0B4-847B-ED11-B5A1-BC8556DC00FD";
+            BusLib.Config.BOConfig.CompanyName = "Sample Trading Co";
+        }
+
+        /// <summary>
         /// The mails that reached the local mail server for an address, as raw text.
         /// </summary>
         public static string[] Mails(string address)
