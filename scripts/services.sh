@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
 # Starts and stops the whole program on 127.0.0.1, with all its state in one data folder:
-#   scripts/services.sh start DATA_DIR SITE_DIR HTTP_PORT
+#   scripts/services.sh start DATA_DIR SITE_DIR HTTP_PORT [ERRORLOG_DIR]
 #     nginx on HTTP_PORT, MariaDB on HTTP_PORT+1, the mail server on HTTP_PORT+2 and
 #     fastcgi-mono-server4 on HTTP_PORT+3. The database is created and loaded from db/ when
-#     DATA_DIR has none; mails land in DATA_DIR/mail/new.
+#     DATA_DIR has none; mails land in DATA_DIR/mail/new. ERRORLOG_DIR, a copy of
+#     002_ErrorLog/example, is served at /errorlog/ and logs to ERRORLOG_DIR/Logs.
 #   scripts/services.sh stop DATA_DIR
 set -eu
 root=$(cd "$(dirname "$0")/.." && pwd)
@@ -64,7 +65,9 @@ fi
     -n -l "127.0.0.1:$smtp" -c aiosmtpd.handlers.Mailbox "$data/mail" > "$data/mail.log" 2>&1 &
 echo $! > "$data/mail.pid"
 
-fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:$fcgi > "$data/fcgi.log" 2>&1 &
+apps=/:$site
+if [ $# -ge 5 ]; then apps=$apps,/errorlog:$(realpath "$5"); fi
+fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:$fcgi > "$data/fcgi.log" 2>&1 &
 echo $! > "$data/fcgi.pid"
 
 cat > "$data/nginx.conf" <<CONF

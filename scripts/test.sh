@@ -13,8 +13,10 @@ rm -rf "$data"
 mkdir -p "$data/site"
 cp -r 003_WebService/WebService.asmx 003_WebService/bin "$data/site/"
 sed "s/Port=8081;/Port=$((port + 1));/" 003_WebService/Web.config > "$data/site/Web.config"
+mkdir -p "$data/errorlog"
+cp -r 002_ErrorLog/example/Log.ashx 002_ErrorLog/example/bin "$data/errorlog/"
 trap 'scripts/services.sh stop "$data"' EXIT
-scripts/services.sh start "$data" "$data/site" "$port"
-export WEBSERVICE_URL=http://127.0.0.1:$port/ MAILDIR=$data/mail/new MONO_IOMAP=all
+scripts/services.sh start "$data" "$data/site" "$port" "$data/errorlog"
+export WEBSERVICE_URL=http://127.0.0.1:$port/ MAILDIR=$data/mail/new ERRORLOG_DIR=$data/errorlog MONO_IOMAP=all
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll
