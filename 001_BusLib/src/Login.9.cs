@@ -69,9 +69,10 @@ namespace BusLib
 
         public DataSet GetSellerInfoDS(string Party_ID)
         {
-            var ds = new DataSet();
+            var ds = new DataSet(BOConfig.DSNAME);
             var emailid = GetSellerDetail(Party_ID);
-
+            ds.Tables.Add(CreateReturnDataTable()); ds.Tables[0].Rows.Add(emailid == "" ? "No seller found" : "", emailid == "" ? "0" : "1", emailid == "" ? "0" : "1");
+            if (emailid != "") { ds.Tables.Add(BOConfig.TABLE).Columns.Add("EMAILID"); ds.Tables[1].Rows.Add(emailid); }
             return ds;
         }
 
