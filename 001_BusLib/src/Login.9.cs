@@ -71,8 +71,17 @@ namespace BusLib
         {
             var ds = new DataSet(BOConfig.DSNAME);
             var emailid = GetSellerDetail(Party_ID);
-            ds.Tables.Add(CreateReturnDataTable()); ds.Tables[0].Rows.Add(emailid == "" ? "No seller found" : "", emailid == "" ? "0" : "1", emailid == "" ? "0" : "1");
-            if (emailid != "") { ds.Tables.Add(BOConfig.TABLE).Columns.Add("EMAILID"); ds.Tables[1].Rows.Add(emailid); }
+            ds.Tables.Add(CreateReturnDataTable());
+            if (emailid != "")
+            {
+                ds.Tables[0].Rows.Add("", "1", "1");
+                ds.Tables.Add(BOConfig.TABLE).Columns.Add("EMAILID");
+                ds.Tables[1].Rows.Add(emailid);
+            }
+            else
+            {
+                ds.Tables[0].Rows.Add("No seller found", "0", "0");
+            }
             return ds;
         }
 
