@@ -355,8 +355,12 @@ namespace BusLib
             try
             {
 
-                string StockExcelFilePath = @"C:\Inetpub\vhosts\stockapp.example\apps.stockapp.example\ExportExcel";
-                string StockExcelFileURL = @"http://apps.stockapp.example/ExportExcel";
+                // The folder inside the running site and its URL come from the database settings.
+                DataSet DSFolder = new DataSet();
+                Ope.ClearParams();
+                Ope.FillDSet(BOConfig.ConnectionString, BOConfig.ProviderName, DSFolder, "Table", "MOB_ExportExcelFolder", System.Data.CommandType.StoredProcedure);
+                string StockExcelFilePath = Val.ToString(DSFolder.Tables[1].Rows[0]["LOCALFOLDER"]);
+                string StockExcelFileURL = Val.ToString(DSFolder.Tables[1].Rows[0]["FOLDERURL"]);
 
 
                 // The timestamp in the name has one-second resolution. Two calls in the same
@@ -464,15 +468,16 @@ namespace BusLib
 
                 DataTable dt = GenerateExcelFile(DS, Party_ID, IsPrice, IsMatchPair);
                 DataSet DS1 = new DataSet();
-                // The message table is copied into the returned set before DS is disposed.
+                // The message table is copied into the returned set, which carries the build result.
                 DS1.Tables.Add(DS.Tables[0].Copy());
 
                 if (Val.ToString(dt.Rows[0]["RESPONSE"]) != "Success")
                 {
-                    DS1.Tables[0].TableName = BOConfig.TABLE;
-                    DS.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(dt.Rows[0]["RESPONSE"]);
-                    DS.Tables[0].Rows[0]["RETURNCODE"] = "0";
-                    DS.Tables[0].Rows[0]["ALERTTYPECODE"] = "0";
+                    DS1.DataSetName = BOConfig.DSNAME;
+                    DS1.Tables[0].TableName = BOConfig.ZMESSAGE;
+                    DS1.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(dt.Rows[0]["RESPONSE"]);
+                    DS1.Tables[0].Rows[0]["RETURNCODE"] = "0";
+                    DS1.Tables[0].Rows[0]["ALERTTYPECODE"] = "0";
                 }
                 else
                 {
@@ -577,9 +582,9 @@ namespace BusLib
 
                 if (Val.ToString(dt.Rows[0]["RESPONSE"]) != "Success")
                 {
-                    DS.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(dt.Rows[0]["RESPONSE"]);
-                    DS.Tables[0].Rows[0]["RETURNCODE"] = "0";
-                    DS.Tables[0].Rows[0]["ALERTTYPECODE"] = "0";
+                    DS1.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(dt.Rows[0]["RESPONSE"]);
+                    DS1.Tables[0].Rows[0]["RETURNCODE"] = "0";
+                    DS1.Tables[0].Rows[0]["ALERTTYPECODE"] = "0";
                 }
                 else
                 {
@@ -613,15 +618,15 @@ namespace BusLib
                     // passed through as the message.
                     if (result == "SUCCESS")
                     {
-                        DS.Tables[0].Rows[0]["RETURNMESSAGE"] = "Your Email Sent Successfully";
-                        DS.Tables[0].Rows[0]["RETURNCODE"] = "1";
-                        DS.Tables[0].Rows[0]["ALERTTYPECODE"] = "-1";
+                        DS1.Tables[0].Rows[0]["RETURNMESSAGE"] = "Your Email Sent Successfully";
+                        DS1.Tables[0].Rows[0]["RETURNCODE"] = "1";
+                        DS1.Tables[0].Rows[0]["ALERTTYPECODE"] = "-1";
                     }
                     else
                     {
-                        DS.Tables[0].Rows[0]["RETURNMESSAGE"] = result;
-                        DS.Tables[0].Rows[0]["RETURNCODE"] = "0";
-                        DS.Tables[0].Rows[0]["ALERTTYPECODE"] = "0";
+                        DS1.Tables[0].Rows[0]["RETURNMESSAGE"] = result;
+                        DS1.Tables[0].Rows[0]["RETURNCODE"] = "0";
+                        DS1.Tables[0].Rows[0]["ALERTTYPECODE"] = "0";
                     }
                 }
 
