@@ -125,23 +125,27 @@ END //
 
 -- One page of the stones in SearchStone, numbered SR over the whole sorted result. p_Sort is one of
 -- SHAPE, COLOR, CLARITY, CARAT, DISCOUNT, PRICEPERCARAT, AMOUNT, ARRIVALDATE, optionally followed by
--- DESC; anything else keeps the default order (shape, carat, colour, clarity, stone number).
-CREATE PROCEDURE SearchStockRows(IN p_Sort VARCHAR(50), IN p_PageNo INT, IN p_PageSize INT)
+-- DESC; anything else keeps the default order (shape, carat, colour, clarity, stone number). With
+-- p_ByPair 1 the stones of a pair follow each other, each pair where its first stone sorts.
+CREATE PROCEDURE SearchStockRows(IN p_Sort VARCHAR(50), IN p_PageNo INT, IN p_PageSize INT, IN p_ByPair TINYINT)
 BEGIN
     DECLARE v_Sort VARCHAR(50) DEFAULT UPPER(TRIM(IFNULL(p_Sort, '')));
     DECLARE v_Column VARCHAR(50) DEFAULT SUBSTRING_INDEX(v_Sort, ' ', 1);
     DECLARE v_Sign INT DEFAULT IF(v_Sort LIKE '% DESC', -1, 1);
     DECLARE v_Offset BIGINT DEFAULT (p_PageNo - 1) * p_PageSize;
-    SELECT ROW_NUMBER() OVER (ORDER BY
-               v_Sign * CASE v_Column WHEN 'SHAPE' THEN sh.SequenceNo WHEN 'COLOR' THEN co.SequenceNo
-                   WHEN 'CLARITY' THEN cl.SequenceNo WHEN 'CARAT' THEN v.CARAT WHEN 'DISCOUNT' THEN v.MEMODISCOUNT
-                   WHEN 'PRICEPERCARAT' THEN v.MEMOPRICEPERCARAT WHEN 'AMOUNT' THEN v.MEMOAMOUNT
-                   WHEN 'ARRIVALDATE' THEN TO_DAYS(v.ARRIVALDATE) END,
-               sh.SequenceNo, v.CARAT, co.SequenceNo, cl.SequenceNo, v.PARTYSTOCKNO) AS SR, v.*
-    FROM SearchStone t JOIN SearchStockRow v ON v.STOCK_ID = t.Stock_ID
-    LEFT JOIN Parameter sh ON sh.ParaType = 'SHAPE' AND sh.ParaName = v.SHAPENAME
-    LEFT JOIN Parameter co ON co.ParaType = 'COLOR' AND co.ParaName = v.COLORNAME
-    LEFT JOIN Parameter cl ON cl.ParaType = 'CLARITY' AND cl.ParaName = v.CLARITYNAME
+    SELECT ROW_NUMBER() OVER (ORDER BY o.PairSR, o.StoneSR) AS SR, v.*
+    FROM (SELECT x.STOCK_ID, x.StoneSR, IF(p_ByPair, MIN(x.StoneSR) OVER (PARTITION BY x.PAIRNO), x.StoneSR) AS PairSR
+          FROM (SELECT v.STOCK_ID, v.PAIRNO, ROW_NUMBER() OVER (ORDER BY
+                       v_Sign * CASE v_Column WHEN 'SHAPE' THEN sh.SequenceNo WHEN 'COLOR' THEN co.SequenceNo
+                           WHEN 'CLARITY' THEN cl.SequenceNo WHEN 'CARAT' THEN v.CARAT WHEN 'DISCOUNT' THEN v.MEMODISCOUNT
+                           WHEN 'PRICEPERCARAT' THEN v.MEMOPRICEPERCARAT WHEN 'AMOUNT' THEN v.MEMOAMOUNT
+                           WHEN 'ARRIVALDATE' THEN TO_DAYS(v.ARRIVALDATE) END,
+                       sh.SequenceNo, v.CARAT, co.SequenceNo, cl.SequenceNo, v.PARTYSTOCKNO) AS StoneSR
+                FROM SearchStone t JOIN SearchStockRow v ON v.STOCK_ID = t.Stock_ID
+                LEFT JOIN Parameter sh ON sh.ParaType = 'SHAPE' AND sh.ParaName = v.SHAPENAME
+                LEFT JOIN Parameter co ON co.ParaType = 'COLOR' AND co.ParaName = v.COLORNAME
+                LEFT JOIN Parameter cl ON cl.ParaType = 'CLARITY' AND cl.ParaName = v.CLARITYNAME) x) o
+    JOIN SearchStockRow v ON v.STOCK_ID = o.STOCK_ID
     ORDER BY SR LIMIT p_PageSize OFFSET v_Offset;
 END //
 
@@ -191,7 +195,7 @@ proc: BEGIN
                 IFNULL(ISNewArrival, 0), IFNULL(ISExclusive, 0), IFNULL(SearchStoneNo, ''));
     END IF;
     CALL ReturnMessage(IF(EXISTS (SELECT 1 FROM SearchStone), '', 'No stones match your search'), '1');
-    CALL SearchStockRows(Sort, v_PageNo, v_PageSize);
+    CALL SearchStockRows(Sort, v_PageNo, v_PageSize, 0);
     CALL SearchStockSummary(v_PageSize);
 END //
 

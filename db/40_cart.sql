@@ -24,7 +24,8 @@ CREATE TABLE SalesOrder (
     Party_ID CHAR(36) NOT NULL,
     OrderDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     Remark VARCHAR(500) NOT NULL DEFAULT '',
-    Source VARCHAR(20) NOT NULL DEFAULT ''
+    Source VARCHAR(20) NOT NULL DEFAULT '',
+    IsMatchPair TINYINT NOT NULL DEFAULT 0 -- 1: an order of matched pairs (MOB_MatchPairConfirmOrder)
 );
 
 -- Sold stones keep their prices, so the lines read them from Stock.
@@ -67,7 +68,8 @@ SELECT s.Stock_ID AS STOCK_ID, s.StoneNo AS PARTYSTOCKNO, s.Location AS LOCATION
        s.Fluorescence AS FLNAME, s.Measurement AS MEASUREMENT, s.DepthPer AS DEPTHPER, s.TablePer AS TABLEPER,
        s.RapPrice AS MEMORAPAPORT, s.Discount AS WEBSITEDISCOUNT, s.Discount AS MEMODISCOUNT,
        s.PricePerCarat AS MEMOPRICEPERCARAT, s.Amount AS MEMOAMOUNT, s.Category AS CATEGORY,
-       s.StockStatus AS STOCKSTATUS, s.ImageUrl AS IMAGEURL, s.VideoUrl AS VIDEOURL, s.CertUrl AS CERTURL
+       s.StockStatus AS STOCKSTATUS, s.ImageUrl AS IMAGEURL, s.VideoUrl AS VIDEOURL, s.CertUrl AS CERTURL,
+       s.PairNo AS PAIRNO
 FROM Stock s;
 
 DELIMITER //
@@ -176,14 +178,12 @@ proc: BEGIN
     ORDER BY w.EntryDate DESC, v.PARTYSTOCKNO;
 END //
 
--- The stones become one order of the party and are SOLD; they leave the party's cart.
-CREATE PROCEDURE MOB_ConfirmOrder(IN XmlStr TEXT, IN Remark VARCHAR(500), IN Party_ID CHAR(36), IN Source VARCHAR(20),
-    IN Token VARCHAR(64))
+-- The stones in CartStone become one order of the party (of matched pairs when p_IsMatchPair is 1)
+-- and are SOLD; they leave the party's cart. Returns the message and the mail rows.
+CREATE PROCEDURE CartConfirmOrder(IN Remark VARCHAR(500), IN Party_ID CHAR(36), IN Source VARCHAR(20), IN p_IsMatchPair TINYINT)
 proc: BEGIN
     DECLARE v_Order_ID CHAR(36) DEFAULT UPPER(UUID());
     DECLARE v_Count, v_OrderNo INT;
-    IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
-    CALL CartReadStones(XmlStr);
     SELECT COUNT(*) INTO v_Count FROM CartStone;
     START TRANSACTION;
     UPDATE Stock s JOIN CartStone t ON t.Stock_ID = s.Stock_ID SET s.StockStatus = 'SOLD' WHERE s.StockStatus = 'AVAILABLE';
@@ -191,8 +191,9 @@ proc: BEGIN
         ROLLBACK;
         CALL ReturnMessage('Some of the selected stones are not in stock', '0'); LEAVE proc;
     END IF;
-    INSERT INTO SalesOrder (Order_ID, Company_ID, Party_ID, Remark, Source)
-    SELECT v_Order_ID, l.Company_ID, l.Ledger_ID, IFNULL(Remark, ''), IFNULL(Source, '') FROM Ledger l WHERE l.Ledger_ID = Party_ID;
+    INSERT INTO SalesOrder (Order_ID, Company_ID, Party_ID, Remark, Source, IsMatchPair)
+    SELECT v_Order_ID, l.Company_ID, l.Ledger_ID, IFNULL(Remark, ''), IFNULL(Source, ''), p_IsMatchPair
+    FROM Ledger l WHERE l.Ledger_ID = Party_ID;
     INSERT INTO SalesOrderDetail (Order_ID, EntrySrNo, Stock_ID)
     SELECT v_Order_ID, ROW_NUMBER() OVER (ORDER BY t.SrNo), t.Stock_ID FROM CartStone t;
     DELETE c FROM Cart c JOIN CartStone t ON t.Stock_ID = c.Stock_ID WHERE c.Party_ID = Party_ID;
@@ -202,23 +203,38 @@ proc: BEGIN
     CALL CartStoneMailRows(Party_ID);
 END //
 
--- Orders of the party, 50 a page, newest first, then the count and amount of all that match.
-CREATE PROCEDURE MOB_GetMyPurchase(IN OrderNo VARCHAR(20), IN FromDate DATE, IN ToDate DATE, IN PageNo INT,
-    IN Party_ID CHAR(36), IN Token VARCHAR(64))
+CREATE PROCEDURE MOB_ConfirmOrder(IN XmlStr TEXT, IN Remark VARCHAR(500), IN Party_ID CHAR(36), IN Source VARCHAR(20),
+    IN Token VARCHAR(64))
 proc: BEGIN
-    DECLARE v_Skip INT DEFAULT (GREATEST(IFNULL(PageNo, 1), 1) - 1) * 50;
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
+    CALL CartReadStones(XmlStr);
+    CALL CartConfirmOrder(Remark, Party_ID, Source, 0);
+END //
+
+-- Orders of the party (only its orders of matched pairs when p_PairsOnly is 1), 50 a page, newest
+-- first, then the count and amount of all that match.
+CREATE PROCEDURE PurchaseListPage(IN OrderNo VARCHAR(20), IN FromDate DATE, IN ToDate DATE, IN PageNo INT,
+    IN Party_ID CHAR(36), IN p_PairsOnly TINYINT)
+BEGIN
+    DECLARE v_Skip INT DEFAULT (GREATEST(IFNULL(PageNo, 1), 1) - 1) * 50;
     DROP TEMPORARY TABLE IF EXISTS PurchaseList;
     CREATE TEMPORARY TABLE PurchaseList AS
         SELECT o.Order_ID AS ORDER_ID, o.OrderNo AS ORDERNO, o.OrderDate AS ORDERDATE, o.Remark AS REMARK,
                COUNT(*) AS TOTALPCS, SUM(v.CARAT) AS TOTALCARAT, SUM(v.MEMOAMOUNT) AS TOTALAMOUNT
         FROM SalesOrder o JOIN SalesOrderDetail d ON d.Order_ID = o.Order_ID JOIN StoneMailRow v ON v.STOCK_ID = d.Stock_ID
         WHERE o.Party_ID = Party_ID AND DATE(o.OrderDate) BETWEEN FromDate AND ToDate
-          AND (IFNULL(OrderNo, '') = '' OR CAST(o.OrderNo AS CHAR) = TRIM(OrderNo))
+          AND (IFNULL(OrderNo, '') = '' OR CAST(o.OrderNo AS CHAR) = TRIM(OrderNo)) AND (p_PairsOnly = 0 OR o.IsMatchPair = 1)
         GROUP BY o.Order_ID, o.OrderNo, o.OrderDate, o.Remark;
     CALL ReturnMessage('', '1');
     SELECT p.* FROM PurchaseList p ORDER BY p.ORDERNO DESC LIMIT v_Skip, 50;
     SELECT COUNT(*) AS TOTALRECORDS, IFNULL(SUM(p.TOTALAMOUNT), 0) AS TOTALAMOUNT FROM PurchaseList p;
+END //
+
+CREATE PROCEDURE MOB_GetMyPurchase(IN OrderNo VARCHAR(20), IN FromDate DATE, IN ToDate DATE, IN PageNo INT,
+    IN Party_ID CHAR(36), IN Token VARCHAR(64))
+proc: BEGIN
+    IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
+    CALL PurchaseListPage(OrderNo, FromDate, ToDate, PageNo, Party_ID, 0);
 END //
 
 CREATE PROCEDURE MOB_GetMyPurchaseDetail(IN Order_ID CHAR(36), IN Party_ID CHAR(36), IN Token VARCHAR(64))
