@@ -149,7 +149,7 @@ proc: BEGIN
     CALL SearchStockFilter(XmlStr, ISNewArrival, ISExclusive, SearchStoneNo);
     DELETE t FROM SearchStone t WHERE t.Stock_ID NOT IN (SELECT o.Stock_ID FROM BidOpenStock o);
     CALL ReturnMessage(IF(EXISTS (SELECT 1 FROM SearchStone), '', 'No stones open to bid match your search'), '1');
-    CALL SearchStockRows(Sort, GREATEST(IFNULL(PageNo, 1), 1), v_PageSize);
+    CALL SearchStockRows(Sort, GREATEST(IFNULL(PageNo, 1), 1), v_PageSize, 0);
     CALL SearchStockSummary(v_PageSize);
 END //
 
