@@ -58,15 +58,15 @@ INSERT INTO Rapaport (Shape, CaratGroup, Color, Clarity, RapPrice) VALUES
     ('OVAL', '0.70-0.89', 'F', 'VVS2', 6000), ('OVAL', '1.00-1.49', 'D', 'IF', 24000),
     ('PEAR', '0.90-0.99', 'H', 'VS1', 5200), ('CUSHION', '1.50-1.99', 'E', 'VVS2', 16000);
 
--- A stone as searches, its detail and compare show it (names as CommonEmail.GetStoneBody reads).
+-- A stone as searches, lists and mails show it (names as CommonEmail.GetStoneBody reads).
 CREATE VIEW SearchStockRow AS
 SELECT s.Stock_ID AS STOCK_ID, s.StoneNo AS PARTYSTOCKNO, s.Category AS CATEGORY, s.Shape AS SHAPENAME,
        s.Carat AS CARAT, s.Color AS COLORNAME, s.Clarity AS CLARITYNAME, s.Cut AS CUTNAME, s.Polish AS POLNAME,
        s.Symmetry AS SYMNAME, s.Fluorescence AS FLNAME, s.Lab AS LABNAME, s.LabReportNo AS LABREPORTNO,
        s.Location AS LOCATIONNAME, s.Shade AS SHADE, s.Measurement AS MEASUREMENT, s.DepthPer AS DEPTHPER,
        s.TablePer AS TABLEPER, s.CrAngle AS CRANGLE, s.GirdlePer AS GIRDLEPER, s.RapPrice AS MEMORAPAPORT,
-       s.Discount AS MEMODISCOUNT, s.PricePerCarat AS MEMOPRICEPERCARAT, s.Amount AS MEMOAMOUNT,
-       s.IsNewArrival AS ISNEWARRIVAL, s.IsExclusive AS ISEXCLUSIVE, s.PairNo AS PAIRNO, s.StockStatus AS STOCKSTATUS,
+       s.Discount AS WEBSITEDISCOUNT, s.Discount AS MEMODISCOUNT, s.PricePerCarat AS MEMOPRICEPERCARAT,
+       s.Amount AS MEMOAMOUNT, s.IsNewArrival AS ISNEWARRIVAL, s.IsExclusive AS ISEXCLUSIVE, s.PairNo AS PAIRNO, s.StockStatus AS STOCKSTATUS,
        s.ArrivalDate AS ARRIVALDATE, s.ImageUrl AS IMAGEURL, s.VideoUrl AS VIDEOURL, s.CertUrl AS CERTURL
 FROM Stock s;
 

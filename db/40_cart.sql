@@ -59,19 +59,6 @@ CREATE TABLE EnquiryDetail (
     PRIMARY KEY (Enquiry_ID, Stock_ID)
 );
 
--- A stone as lists and mails show it: the columns CommonEmail.GetStoneBody reads (but ENTRYSRNO,
--- which each list numbers) and the stone's status and links.
-CREATE VIEW StoneMailRow AS
-SELECT s.Stock_ID AS STOCK_ID, s.StoneNo AS PARTYSTOCKNO, s.Location AS LOCATIONNAME, s.Lab AS LABNAME,
-       s.LabReportNo AS LABREPORTNO, s.Shape AS SHAPENAME, s.Carat AS CARAT, s.Color AS COLORNAME,
-       s.Clarity AS CLARITYNAME, s.Cut AS CUTNAME, s.Polish AS POLNAME, s.Symmetry AS SYMNAME,
-       s.Fluorescence AS FLNAME, s.Measurement AS MEASUREMENT, s.DepthPer AS DEPTHPER, s.TablePer AS TABLEPER,
-       s.RapPrice AS MEMORAPAPORT, s.Discount AS WEBSITEDISCOUNT, s.Discount AS MEMODISCOUNT,
-       s.PricePerCarat AS MEMOPRICEPERCARAT, s.Amount AS MEMOAMOUNT, s.Category AS CATEGORY,
-       s.StockStatus AS STOCKSTATUS, s.ImageUrl AS IMAGEURL, s.VideoUrl AS VIDEOURL, s.CertUrl AS CERTURL,
-       s.PairNo AS PAIRNO
-FROM Stock s;
-
 DELIMITER //
 
 -- Fills the temporary table CartStone with the distinct Stock_IDs of an XmlStr, in their order.
@@ -94,10 +81,10 @@ CREATE FUNCTION fn_CartStonesAvailable() RETURNS TINYINT
         LEFT JOIN Stock s ON s.Stock_ID = t.Stock_ID AND s.StockStatus = 'AVAILABLE' WHERE s.Stock_ID IS NULL) //
 
 -- The mail rows of the stones in CartStone for a party, with its address and name.
-CREATE PROCEDURE CartStoneMailRows(IN p_Party_ID CHAR(36))
+CREATE PROCEDURE CartSearchStockRows(IN p_Party_ID CHAR(36))
     SELECT ROW_NUMBER() OVER (ORDER BY t.SrNo) AS ENTRYSRNO, v.*,
            l.EmailID AS EMAILID, CONCAT_WS(' ', l.LedgerName, NULLIF(l.LedgerLastName, '')) AS PARTYNAME
-    FROM CartStone t JOIN StoneMailRow v ON v.STOCK_ID = t.Stock_ID JOIN Ledger l ON l.Ledger_ID = p_Party_ID
+    FROM CartStone t JOIN SearchStockRow v ON v.STOCK_ID = t.Stock_ID JOIN Ledger l ON l.Ledger_ID = p_Party_ID
     ORDER BY t.SrNo //
 
 CREATE PROCEDURE MOB_TRNCartInsert(IN XmlStr TEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
@@ -109,7 +96,7 @@ proc: BEGIN
     END IF;
     INSERT IGNORE INTO Cart (Party_ID, Stock_ID) SELECT Party_ID, t.Stock_ID FROM CartStone t;
     CALL ReturnMessage('The stones were added to your cart', '1');
-    CALL CartStoneMailRows(Party_ID);
+    CALL CartSearchStockRows(Party_ID);
 END //
 
 CREATE PROCEDURE MOB_TRNCartDelete(IN XmlStr TEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
@@ -134,7 +121,7 @@ proc: BEGIN
     SET v_Skip = (GREATEST(IFNULL(PageNo, 1), 1) - 1) * v_Size;
     DROP TEMPORARY TABLE IF EXISTS CartList;
     CREATE TEMPORARY TABLE CartList AS
-        SELECT v.*, c.EntryDate AS ENTRYDATE FROM Cart c JOIN StoneMailRow v ON v.STOCK_ID = c.Stock_ID
+        SELECT v.*, c.EntryDate AS ENTRYDATE FROM Cart c JOIN SearchStockRow v ON v.STOCK_ID = c.Stock_ID
         WHERE c.Party_ID = Party_ID AND DATE(c.EntryDate) BETWEEN FromDate AND ToDate
           AND (IFNULL(Maincatagory, '') IN ('', 'ALL') OR v.CATEGORY = Maincatagory);
     CALL ReturnMessage('', '1');
@@ -153,7 +140,7 @@ proc: BEGIN
     END IF;
     INSERT IGNORE INTO WishList (Party_ID, Stock_ID) SELECT Party_ID, t.Stock_ID FROM CartStone t;
     CALL ReturnMessage('The stones were added to your wish list', '1');
-    CALL CartStoneMailRows(Party_ID);
+    CALL CartSearchStockRows(Party_ID);
 END //
 
 -- Login.WishListDelete sends one Guid as XmlStr: the STOCK_ID of a row of the wish list.
@@ -173,7 +160,7 @@ proc: BEGIN
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
     CALL ReturnMessage('', '1');
     SELECT ROW_NUMBER() OVER (ORDER BY w.EntryDate DESC, v.PARTYSTOCKNO) AS ENTRYSRNO, v.*, w.EntryDate AS ENTRYDATE
-    FROM WishList w JOIN StoneMailRow v ON v.STOCK_ID = w.Stock_ID
+    FROM WishList w JOIN SearchStockRow v ON v.STOCK_ID = w.Stock_ID
     WHERE w.Party_ID = Party_ID AND DATE(w.EntryDate) BETWEEN FromDate AND ToDate
     ORDER BY w.EntryDate DESC, v.PARTYSTOCKNO;
 END //
@@ -200,7 +187,7 @@ proc: BEGIN
     COMMIT;
     SELECT o.OrderNo INTO v_OrderNo FROM SalesOrder o WHERE o.Order_ID = v_Order_ID;
     CALL ReturnMessage(CONCAT('Your order No. ', v_OrderNo, ' is confirmed'), '1');
-    CALL CartStoneMailRows(Party_ID);
+    CALL CartSearchStockRows(Party_ID);
 END //
 
 CREATE PROCEDURE MOB_ConfirmOrder(IN XmlStr TEXT, IN Remark VARCHAR(500), IN Party_ID CHAR(36), IN Source VARCHAR(20),
@@ -221,7 +208,7 @@ BEGIN
     CREATE TEMPORARY TABLE PurchaseList AS
         SELECT o.Order_ID AS ORDER_ID, o.OrderNo AS ORDERNO, o.OrderDate AS ORDERDATE, o.Remark AS REMARK,
                COUNT(*) AS TOTALPCS, SUM(v.CARAT) AS TOTALCARAT, SUM(v.MEMOAMOUNT) AS TOTALAMOUNT
-        FROM SalesOrder o JOIN SalesOrderDetail d ON d.Order_ID = o.Order_ID JOIN StoneMailRow v ON v.STOCK_ID = d.Stock_ID
+        FROM SalesOrder o JOIN SalesOrderDetail d ON d.Order_ID = o.Order_ID JOIN SearchStockRow v ON v.STOCK_ID = d.Stock_ID
         WHERE o.Party_ID = Party_ID AND DATE(o.OrderDate) BETWEEN FromDate AND ToDate
           AND (IFNULL(OrderNo, '') = '' OR CAST(o.OrderNo AS CHAR) = TRIM(OrderNo)) AND (p_PairsOnly = 0 OR o.IsMatchPair = 1)
         GROUP BY o.Order_ID, o.OrderNo, o.OrderDate, o.Remark;
@@ -245,7 +232,7 @@ proc: BEGIN
     END IF;
     CALL ReturnMessage('', '1');
     SELECT d.EntrySrNo AS ENTRYSRNO, o.OrderNo AS ORDERNO, o.OrderDate AS ORDERDATE, v.*
-    FROM SalesOrder o JOIN SalesOrderDetail d ON d.Order_ID = o.Order_ID JOIN StoneMailRow v ON v.STOCK_ID = d.Stock_ID
+    FROM SalesOrder o JOIN SalesOrderDetail d ON d.Order_ID = o.Order_ID JOIN SearchStockRow v ON v.STOCK_ID = d.Stock_ID
     WHERE o.Order_ID = Order_ID ORDER BY d.EntrySrNo;
 END //
 
@@ -296,7 +283,7 @@ proc: BEGIN
     CALL ReturnMessage('Your enquiry is saved', '1');
     SELECT e.EnquiryNo AS ENQUIRYNO, e.EmailID AS EMAILID, e.PartyName AS PARTYNAME,
            ROW_NUMBER() OVER (ORDER BY t.SrNo) AS ENTRYSRNO, v.*
-    FROM Enquiry e JOIN CartStone t JOIN StoneMailRow v ON v.STOCK_ID = t.Stock_ID
+    FROM Enquiry e JOIN CartStone t JOIN SearchStockRow v ON v.STOCK_ID = t.Stock_ID
     WHERE e.Enquiry_ID = v_Enquiry_ID ORDER BY t.SrNo;
 END //
 

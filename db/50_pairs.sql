@@ -111,7 +111,7 @@ proc: BEGIN
         SELECT v.*, p.EntryDate AS ENTRYDATE
         FROM (SELECT s.PairNo, MAX(c.EntryDate) AS EntryDate FROM Cart c JOIN Stock s ON s.Stock_ID = c.Stock_ID
               WHERE c.Party_ID = Party_ID GROUP BY s.PairNo HAVING COUNT(*) = 2) p
-        JOIN StoneMailRow v ON v.PAIRNO = p.PairNo
+        JOIN SearchStockRow v ON v.PAIRNO = p.PairNo
         WHERE DATE(p.EntryDate) BETWEEN FromDate AND ToDate;
     CALL ReturnMessage('', '1');
     SELECT ROW_NUMBER() OVER (ORDER BY l.ENTRYDATE DESC, l.PAIRNO, l.PARTYSTOCKNO) AS ENTRYSRNO, l.* FROM PairCartList l
