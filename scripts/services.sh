@@ -47,7 +47,7 @@ if [ ! -d "$data/db" ]; then
     new_db=yes
 fi
 mariadbd --no-defaults --user=root --datadir="$data/db" --socket="$data/db.sock" --pid-file="$data/mariadbd.pid" \
-    --bind-address=127.0.0.1 --port="$dbport" --log-error="$data/db.log" &
+    --bind-address=127.0.0.1 --port="$dbport" --log-error="$data/db.log" > /dev/null 2>&1 &
 echo $! > "$data/db.pid"
 wait_port "$dbport"
 if [ $new_db = yes ]; then
@@ -85,7 +85,7 @@ http {
       fastcgi_param PATH_INFO ""; fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name; } }
 }
 CONF
-nginx -c "$data/nginx.conf" &
+nginx -c "$data/nginx.conf" > /dev/null 2>&1 &
 echo $! > "$data/nginx.pid"
 wait_port "$smtp"
 wait_port "$fcgi"
