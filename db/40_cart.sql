@@ -81,7 +81,7 @@ CREATE FUNCTION fn_CartStonesAvailable() RETURNS TINYINT
         LEFT JOIN Stock s ON s.Stock_ID = t.Stock_ID AND s.StockStatus = 'AVAILABLE' WHERE s.Stock_ID IS NULL) //
 
 -- The mail rows of the stones in CartStone for a party, with its address and name.
-CREATE PROCEDURE CartSearchStockRows(IN p_Party_ID CHAR(36))
+CREATE PROCEDURE CartStoneMailRows(IN p_Party_ID CHAR(36))
     SELECT ROW_NUMBER() OVER (ORDER BY t.SrNo) AS ENTRYSRNO, v.*,
            l.EmailID AS EMAILID, CONCAT_WS(' ', l.LedgerName, NULLIF(l.LedgerLastName, '')) AS PARTYNAME
     FROM CartStone t JOIN SearchStockRow v ON v.STOCK_ID = t.Stock_ID JOIN Ledger l ON l.Ledger_ID = p_Party_ID
@@ -96,7 +96,7 @@ proc: BEGIN
     END IF;
     INSERT IGNORE INTO Cart (Party_ID, Stock_ID) SELECT Party_ID, t.Stock_ID FROM CartStone t;
     CALL ReturnMessage('The stones were added to your cart', '1');
-    CALL CartSearchStockRows(Party_ID);
+    CALL CartStoneMailRows(Party_ID);
 END //
 
 CREATE PROCEDURE MOB_TRNCartDelete(IN XmlStr TEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
@@ -140,7 +140,7 @@ proc: BEGIN
     END IF;
     INSERT IGNORE INTO WishList (Party_ID, Stock_ID) SELECT Party_ID, t.Stock_ID FROM CartStone t;
     CALL ReturnMessage('The stones were added to your wish list', '1');
-    CALL CartSearchStockRows(Party_ID);
+    CALL CartStoneMailRows(Party_ID);
 END //
 
 -- Login.WishListDelete sends one Guid as XmlStr: the STOCK_ID of a row of the wish list.
@@ -187,7 +187,7 @@ proc: BEGIN
     COMMIT;
     SELECT o.OrderNo INTO v_OrderNo FROM SalesOrder o WHERE o.Order_ID = v_Order_ID;
     CALL ReturnMessage(CONCAT('Your order No. ', v_OrderNo, ' is confirmed'), '1');
-    CALL CartSearchStockRows(Party_ID);
+    CALL CartStoneMailRows(Party_ID);
 END //
 
 CREATE PROCEDURE MOB_ConfirmOrder(IN XmlStr TEXT, IN Remark VARCHAR(500), IN Party_ID CHAR(36), IN Source VARCHAR(20),
