@@ -46,6 +46,7 @@ CREATE TABLE Stock (
 );
 
 INSERT INTO Parameter (ParaType, ParaName, SequenceNo) VALUES
+    ('CATEGORY', 'NATURAL', 1),
     ('SHAPE', 'ROUND', 1), ('SHAPE', 'PRINCESS', 2), ('SHAPE', 'OVAL', 3), ('SHAPE', 'PEAR', 4), ('SHAPE', 'CUSHION', 5),
     ('COLOR', 'D', 1), ('COLOR', 'E', 2), ('COLOR', 'F', 3), ('COLOR', 'G', 4), ('COLOR', 'H', 5),
     ('CLARITY', 'IF', 1), ('CLARITY', 'VVS1', 2), ('CLARITY', 'VVS2', 3), ('CLARITY', 'VS1', 4), ('CLARITY', 'VS2', 5), ('CLARITY', 'SI1', 6),

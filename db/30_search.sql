@@ -156,6 +156,20 @@ CREATE PROCEDURE SearchStockSummary(IN p_PageSize INT)
            (COUNT(*) + p_PageSize - 1) DIV p_PageSize AS TOTALPAGES
     FROM SearchStone t JOIN Stock s ON s.Stock_ID = t.Stock_ID //
 
+-- With p_SearchType SAVEDSEARCH and a p_SearchName, saves a search of the party under that name
+-- (replacing the party's saved search of that name).
+CREATE PROCEDURE SearchSave(IN p_SearchType VARCHAR(20), IN p_SearchName VARCHAR(100), IN p_Party_ID CHAR(36), IN p_XmlStr TEXT,
+    IN p_Sort VARCHAR(50), IN p_IsNewArrival TINYINT, IN p_IsExclusive TINYINT, IN p_StoneNo VARCHAR(1000))
+BEGIN
+    IF p_SearchType = 'SAVEDSEARCH' AND TRIM(IFNULL(p_SearchName, '')) <> '' THEN
+        DELETE c FROM SearchCriteria c
+        WHERE c.Party_ID = p_Party_ID AND c.SearchType = 'SAVEDSEARCH' AND c.SearchName = TRIM(p_SearchName);
+        INSERT INTO SearchCriteria (Search_ID, Party_ID, SearchType, SearchName, XmlStr, Sort, IsNewArrival, IsExclusive, SearchStoneNo)
+        VALUES (UPPER(UUID()), p_Party_ID, 'SAVEDSEARCH', TRIM(p_SearchName), IFNULL(p_XmlStr, ''), IFNULL(p_Sort, ''),
+                IFNULL(p_IsNewArrival, 0), IFNULL(p_IsExclusive, 0), IFNULL(p_StoneNo, ''));
+    END IF;
+END //
+
 CREATE PROCEDURE MOB_GetSearchParameter(IN Party_ID CHAR(36), IN Token VARCHAR(64), IN Maincatagory VARCHAR(20))
 proc: BEGIN
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
@@ -173,7 +187,7 @@ END //
 
 -- Searches and pages; the first page of every search is recorded as a recent search, and a search
 -- with SearchType SAVEDSEARCH and a SearchName is saved under that name (replacing the party's
--- saved search of that name). PageSize 0 or less means all rows on one page.
+-- saved search of that name, SearchSave). PageSize 0 or less means all rows on one page.
 CREATE PROCEDURE MOB_SearchStock(IN XmlStr TEXT, IN Sort VARCHAR(50), IN ISExclusive TINYINT, IN ISNewArrival TINYINT,
     IN PageNo INT, IN PageSize INT, IN SearchType VARCHAR(20), IN SearchName VARCHAR(100), IN SearchStoneNo VARCHAR(1000),
     IN Party_ID CHAR(36), IN Token VARCHAR(64))
@@ -187,13 +201,7 @@ proc: BEGIN
         VALUES (UPPER(UUID()), Party_ID, 'RECENTSEARCH', IFNULL(XmlStr, ''), IFNULL(Sort, ''), IFNULL(ISNewArrival, 0),
                 IFNULL(ISExclusive, 0), IFNULL(SearchStoneNo, ''));
     END IF;
-    IF SearchType = 'SAVEDSEARCH' AND TRIM(IFNULL(SearchName, '')) <> '' THEN
-        DELETE c FROM SearchCriteria c
-        WHERE c.Party_ID = Party_ID AND c.SearchType = 'SAVEDSEARCH' AND c.SearchName = TRIM(SearchName);
-        INSERT INTO SearchCriteria (Search_ID, Party_ID, SearchType, SearchName, XmlStr, Sort, IsNewArrival, IsExclusive, SearchStoneNo)
-        VALUES (UPPER(UUID()), Party_ID, 'SAVEDSEARCH', TRIM(SearchName), IFNULL(XmlStr, ''), IFNULL(Sort, ''),
-                IFNULL(ISNewArrival, 0), IFNULL(ISExclusive, 0), IFNULL(SearchStoneNo, ''));
-    END IF;
+    CALL SearchSave(SearchType, SearchName, Party_ID, XmlStr, Sort, ISNewArrival, ISExclusive, SearchStoneNo);
     CALL ReturnMessage(IF(EXISTS (SELECT 1 FROM SearchStone), '', 'No stones match your search'), '1');
     CALL SearchStockRows(Sort, v_PageNo, v_PageSize, 0);
     CALL SearchStockSummary(v_PageSize);
@@ -239,9 +247,10 @@ proc: BEGIN
     FROM CompareStone t JOIN SearchStockRow v ON v.STOCK_ID = t.Stock_ID ORDER BY t.SrNo;
 END //
 
--- SearchType SAVEDSEARCH (by name) or RECENTSEARCH (the last 10), newest first.
+-- SearchType SAVEDSEARCH (every saved search) or RECENTSEARCH (the last 10), newest first.
 CREATE PROCEDURE MOB_GetSearchCriteriaList(IN SearchType VARCHAR(20), IN Party_ID CHAR(36), IN Token VARCHAR(64))
 proc: BEGIN
+    DECLARE v_Limit INT DEFAULT IF(SearchType = 'RECENTSEARCH', 10, 1000000);
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
     IF IFNULL(SearchType, '') NOT IN ('SAVEDSEARCH', 'RECENTSEARCH') THEN
         CALL ReturnMessage('Unknown search type', '0'); LEAVE proc;
@@ -251,7 +260,7 @@ proc: BEGIN
            c.Sort AS SORT, c.IsNewArrival AS ISNEWARRIVAL, c.IsExclusive AS ISEXCLUSIVE,
            c.SearchStoneNo AS SEARCHSTONENO, c.SearchDate AS SEARCHDATE
     FROM SearchCriteria c WHERE c.Party_ID = Party_ID AND c.SearchType = SearchType
-    ORDER BY c.SearchDate DESC LIMIT 10;
+    ORDER BY c.SearchDate DESC LIMIT v_Limit;
 END //
 
 -- Deletes one of the party's saved (or recent) searches.

@@ -65,15 +65,17 @@ END //
 
 -- The pairs with a stone that matches the search (the search XmlStr of MOB_SearchStock), both
 -- stones of a pair one after the other. PageSize (stones) is made even so that a page holds whole
--- pairs; 0 or less gives all. Pair searches are not recorded as recent or saved searches.
+-- pairs; 0 or less gives all. With SearchType SAVEDSEARCH and a SearchName the search is saved
+-- (SearchSave).
 CREATE PROCEDURE MOB_SearchStockMatchPair(IN XmlStr TEXT, IN Sort VARCHAR(50), IN ISExclusive TINYINT,
-    IN ISNewArrival TINYINT, IN PageNo INT, IN PageSize INT, IN SearchStoneNo VARCHAR(1000),
-    IN Party_ID CHAR(36), IN Token VARCHAR(64))
+    IN ISNewArrival TINYINT, IN PageNo INT, IN PageSize INT, IN SearchType VARCHAR(20), IN SearchName VARCHAR(100),
+    IN SearchStoneNo VARCHAR(1000), IN Party_ID CHAR(36), IN Token VARCHAR(64))
 proc: BEGIN
     DECLARE v_PageNo INT DEFAULT GREATEST(IFNULL(PageNo, 1), 1);
     DECLARE v_PageSize INT DEFAULT IF(IFNULL(PageSize, 0) > 0, PageSize + PageSize MOD 2, 1000000);
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
     CALL SearchPairFilter(XmlStr, ISNewArrival, ISExclusive, SearchStoneNo);
+    CALL SearchSave(SearchType, SearchName, Party_ID, XmlStr, Sort, ISNewArrival, ISExclusive, SearchStoneNo);
     CALL ReturnMessage(IF(EXISTS (SELECT 1 FROM SearchStone), '', 'No pairs match your search'), '1');
     CALL SearchStockRows(Sort, v_PageNo, v_PageSize, 1);
     CALL SearchStockSummary(v_PageSize);

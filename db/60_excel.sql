@@ -1,9 +1,10 @@
--- Excel export: MOB_ExportExcel (the stones XmlStr lists, whatever their status, or the company's
--- AVAILABLE stock when it lists none), MOB_ExportExcelMatchPair (both stones of the pairs of those
--- stones, or every available pair) and MOB_ExportExcelFolder (the folder and URL of the static
--- workbook).
--- XmlStr: <NewDataSet><Table1><Stock_ID>…</Stock_ID></Table1>…</NewDataSet>. PageName,
--- SearchCriteriaXml and DemandXmlStr are not read.
+-- Excel export: MOB_ExportExcel (the stones XmlStr lists, whatever their status, or, when it lists
+-- none, the company's stones that the search SearchCriteriaXml finds, SearchStockFilter),
+-- MOB_ExportExcelMatchPair (both stones of the pairs of those stones, or the pairs that the search
+-- finds, SearchPairFilter) and MOB_ExportExcelFolder (the folder and URL of the static workbook).
+-- XmlStr: <NewDataSet><Table1><Stock_ID>…</Stock_ID></Table1>…</NewDataSet>; SearchCriteriaXml
+-- has the search's XmlStr shape, and an empty one finds all available stock. PageName and
+-- DemandXmlStr are not read.
 -- The files go to the site's ExportExcel folder, which the site serves at SITEURL/ExportExcel.
 --
 -- Reuse: a caller fills the temporary table tmp_ExportStock (Stock_ID, SR = the row order), then
@@ -80,31 +81,34 @@ proc: BEGIN
     FROM Ledger l LEFT JOIN Seller se ON se.Seller_ID = l.Seller_ID WHERE l.Ledger_ID = p_Party_ID;
 END //
 
-CREATE PROCEDURE MOB_ExportExcel(IN XmlStr LONGTEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
+CREATE PROCEDURE MOB_ExportExcel(IN XmlStr LONGTEXT, IN SearchCriteriaXml LONGTEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
 proc: BEGIN
     DECLARE v_Ids TEXT DEFAULT fn_ExportIds(XmlStr);
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
+    CALL SearchStockFilter(SearchCriteriaXml, 0, 0, '');
     DROP TEMPORARY TABLE IF EXISTS tmp_ExportStock;
     CREATE TEMPORARY TABLE tmp_ExportStock AS
     SELECT s.Stock_ID, ROW_NUMBER() OVER (ORDER BY s.StoneNo) AS SR
     FROM Stock s JOIN Ledger l ON l.Company_ID = s.Company_ID AND l.Ledger_ID = Party_ID
-    WHERE IF(v_Ids = '', s.StockStatus = 'AVAILABLE', FIND_IN_SET(s.Stock_ID, v_Ids) > 0);
+    WHERE IF(v_Ids = '', s.Stock_ID IN (SELECT t.Stock_ID FROM SearchStone t), FIND_IN_SET(s.Stock_ID, v_Ids) > 0);
     CALL ExportExcelRows();
     CALL ExportExcelTables(Party_ID);
 END //
 
 -- Both stones of every pair that a listed stone belongs to, a pair after the other; with no list,
--- the pairs whose stones are all available.
-CREATE PROCEDURE MOB_ExportExcelMatchPair(IN XmlStr LONGTEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
+-- the available pairs that the search SearchCriteriaXml finds.
+CREATE PROCEDURE MOB_ExportExcelMatchPair(IN XmlStr LONGTEXT, IN SearchCriteriaXml LONGTEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
 proc: BEGIN
     DECLARE v_Ids TEXT DEFAULT fn_ExportIds(XmlStr);
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
+    CALL SearchPairFilter(SearchCriteriaXml, 0, 0, '');
     DROP TEMPORARY TABLE IF EXISTS tmp_ExportStock;
     CREATE TEMPORARY TABLE tmp_ExportStock AS
     SELECT s.Stock_ID, ROW_NUMBER() OVER (ORDER BY s.PairNo, s.StoneNo) AS SR
     FROM Stock s JOIN Ledger l ON l.Company_ID = s.Company_ID AND l.Ledger_ID = Party_ID
-    WHERE s.PairNo IN (SELECT p.PairNo FROM Stock p WHERE p.Company_ID = s.Company_ID GROUP BY p.PairNo
-        HAVING IF(v_Ids = '', SUM(p.StockStatus <> 'AVAILABLE') = 0, SUM(FIND_IN_SET(p.Stock_ID, v_Ids) > 0) > 0));
+    WHERE IF(v_Ids = '', s.Stock_ID IN (SELECT t.Stock_ID FROM SearchStone t),
+        s.PairNo IN (SELECT p.PairNo FROM Stock p WHERE p.Company_ID = s.Company_ID GROUP BY p.PairNo
+        HAVING SUM(FIND_IN_SET(p.Stock_ID, v_Ids) > 0) > 0));
     CALL ExportExcelRows();
     CALL ExportExcelTables(Party_ID);
 END //

@@ -140,14 +140,17 @@ proc: BEGIN
     CALL BidTermRows(Party_ID, StockCategory);
 END //
 
--- A stock search (as MOB_SearchStock, not recorded) over the stones open to bid.
+-- A stock search over the stones open to bid; with SearchType SAVEDSEARCH and a SearchName it is
+-- saved (SearchSave).
 CREATE PROCEDURE MOB_SearchStockBid(IN XmlStr TEXT, IN Sort VARCHAR(50), IN ISExclusive TINYINT, IN ISNewArrival TINYINT,
-    IN PageNo INT, IN PageSize INT, IN SearchStoneNo VARCHAR(1000), IN Party_ID CHAR(36), IN Token VARCHAR(64))
+    IN PageNo INT, IN PageSize INT, IN SearchType VARCHAR(20), IN SearchName VARCHAR(100), IN SearchStoneNo VARCHAR(1000),
+    IN Party_ID CHAR(36), IN Token VARCHAR(64))
 proc: BEGIN
     DECLARE v_PageSize INT DEFAULT IF(IFNULL(PageSize, 0) > 0, PageSize, 1000000);
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
     CALL SearchStockFilter(XmlStr, ISNewArrival, ISExclusive, SearchStoneNo);
     DELETE t FROM SearchStone t WHERE t.Stock_ID NOT IN (SELECT o.Stock_ID FROM BidOpenStock o);
+    CALL SearchSave(SearchType, SearchName, Party_ID, XmlStr, Sort, ISNewArrival, ISExclusive, SearchStoneNo);
     CALL ReturnMessage(IF(EXISTS (SELECT 1 FROM SearchStone), '', 'No stones open to bid match your search'), '1');
     CALL SearchStockRows(Sort, GREATEST(IFNULL(PageNo, 1), 1), v_PageSize, 0);
     CALL SearchStockSummary(v_PageSize);
@@ -292,24 +295,32 @@ proc: BEGIN
     CALL BidListRows('WISHLIST', Party_ID, 0, FromDate, ToDate, PageNo, 50);
 END //
 
--- The Excel export with the party's bids: the stones XmlStr lists (<Table1><Stock_ID>), or the
--- stones open to bid when it lists none. Bid_ID is not read (Login.ExportExcel sends none). Each
--- stone the party bid on in a running term shows its bid in BID_BACK, BID_PC, BID_TV and BID_DIF;
--- the totals add BIDDISC, BIDRATE, BIDAMT and BIDDIF over those stones.
-CREATE PROCEDURE MOB_ExportExcelBid(IN XmlStr LONGTEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
+-- The Excel export with the party's bids: the stones XmlStr lists (<Table1><Stock_ID>), or, when it
+-- lists none, the stones open to bid that the search SearchCriteriaXml finds (as MOB_ExportExcel).
+-- A Bid_ID other than 0 keeps the stones of that term only; without one (Login.ExportExcel sends
+-- none) every running term counts. Each stone the party bid on in a running term counted shows its
+-- bid in BID_BACK, BID_PC, BID_TV and BID_DIF; the totals add BIDDISC, BIDRATE, BIDAMT and BIDDIF
+-- over those stones.
+CREATE PROCEDURE MOB_ExportExcelBid(IN XmlStr LONGTEXT, IN SearchCriteriaXml LONGTEXT, IN Bid_ID INT, IN Party_ID CHAR(36),
+    IN Token VARCHAR(64))
 proc: BEGIN
     DECLARE v_Ids TEXT DEFAULT fn_ExportIds(XmlStr);
+    DECLARE v_Bid_ID INT DEFAULT IFNULL(Bid_ID, 0);
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
+    CALL SearchStockFilter(SearchCriteriaXml, 0, 0, '');
     DROP TEMPORARY TABLE IF EXISTS tmp_ExportStock;
     CREATE TEMPORARY TABLE tmp_ExportStock AS
     SELECT s.Stock_ID, ROW_NUMBER() OVER (ORDER BY s.StoneNo) AS SR
     FROM Stock s JOIN Ledger l ON l.Company_ID = s.Company_ID AND l.Ledger_ID = Party_ID
-    WHERE IF(v_Ids = '', s.Stock_ID IN (SELECT o.Stock_ID FROM BidOpenStock o), FIND_IN_SET(s.Stock_ID, v_Ids) > 0);
+    WHERE IF(v_Ids = '', s.Stock_ID IN (SELECT o.Stock_ID FROM BidOpenStock o WHERE v_Bid_ID IN (0, o.Bid_ID))
+            AND s.Stock_ID IN (SELECT t.Stock_ID FROM SearchStone t),
+        FIND_IN_SET(s.Stock_ID, v_Ids) > 0 AND (v_Bid_ID = 0 OR s.Stock_ID IN (SELECT b.Stock_ID FROM BidStock b WHERE b.Bid_ID = v_Bid_ID)));
     CALL ExportExcelRows();
     ALTER TABLE tmp_ExportRows ADD BID_BACK DECIMAL(8,2) NULL, ADD BID_PC DECIMAL(12,2) NULL, ADD BID_TV DECIMAL(14,2) NULL,
         ADD BID_DIF DECIMAL(8,2) NULL;
     UPDATE tmp_ExportRows x JOIN tmp_ExportStock e ON e.SR = x.SR
-    JOIN BidRow r ON r.STOCK_ID = e.Stock_ID AND r.PARTY_ID = Party_ID JOIN BidTermRunning t ON t.Bid_ID = r.BID_ID
+    JOIN BidRow r ON r.STOCK_ID = e.Stock_ID AND r.PARTY_ID = Party_ID AND v_Bid_ID IN (0, r.BID_ID)
+    JOIN BidTermRunning t ON t.Bid_ID = r.BID_ID
     SET x.BID_BACK = r.BID_BACK, x.BID_PC = r.BID_PC, x.BID_TV = r.BID_TV, x.BID_DIF = r.BID_DIF;
     ALTER TABLE tmp_ExportTotal ADD BIDDISC DECIMAL(8,2) NULL, ADD BIDRATE DECIMAL(12,2) NULL, ADD BIDAMT DECIMAL(14,2) NULL,
         ADD BIDDIF DECIMAL(8,2) NULL;

@@ -47,12 +47,15 @@ namespace Tests
         }
 
         [Fact]
-        public void BidSearchGivesOnlyTheStonesOpenToBid()
+        public void BidSearchGivesOnlyTheStonesOpenToBidAndIsSavedByName()
         {
-            JObject reply = Service.Json("BidGetSearchDiamond_JSON", Service.Login().With("XmlStr", "", "DemandXmlStr", "", "Sort", "",
-                "PageNo", "1", "PageSize", "0", "SearchType", "", "SearchName", "", "SearchStoneNo", ""));
+            Session s = Service.Login();
+            string name = "Bids " + System.Guid.NewGuid();
+            JObject reply = Service.Json("BidGetSearchDiamond_JSON", s.With("XmlStr", "", "DemandXmlStr", "", "Sort", "",
+                "PageNo", "1", "PageSize", "0", "SearchType", "SAVEDSEARCH", "SearchName", name, "SearchStoneNo", ""));
             Assert.Equal(new[] { "B1001", "B1002", "B1003" }, StoneNos(reply["ROW"]).OrderBy(n => n));
             Assert.Equal(3, (int)reply["ROW1"][0]["TOTALCOUNT"]);
+            Assert.Contains(Service.Json("GetSavedSearchList_JSON", s.With("PageNo", "1"))["ROW"], r => (string)r["SEARCHNAME"] == name);
         }
 
         [Fact]
@@ -111,6 +114,11 @@ namespace Tests
             Assert.Equal("", ws.Cells[3, bidColumns[0]].Text);
             // The totals row adds up the stones with a bid: -33.33 back, 7000 a carat and in all, 5.33 below the asked discount.
             Assert.Equal(new[] { "-33.33", "7000.00", "7000.00", "-5.33" }, bidColumns.Select(c => ws.Cells[4, c].Text));
+            // Term 2 offers B1003 alone.
+            reply = Service.Json("BidExcelExport_JSON", s.With("PageName", "BIDSEARCH", "XmlStr", Stones(1, "", 1, 2, 3),
+                "SearchCriteriaXml", "", "DemandXmlStr", "", "IsPrice", "true", "Bid_Id", "2"));
+            ws = new ExcelPackage(new MemoryStream(new WebClient().DownloadData((string)reply["ROW"][0]["DOWNLOADFILEPATH"]))).Workbook.Worksheets.First();
+            Assert.Equal(new[] { "B1003", "" }, new[] { ws.Cells[2, 2].Text, ws.Cells[3, 2].Text });
         }
 
         [Fact]

@@ -16,9 +16,9 @@ namespace Tests
             return "<NewDataSet>" + string.Concat(nos.Select(n => "<Table1><Stock_ID>570C0000-0000-4000-8000-0000000000" + n.ToString("00") + "</Stock_ID></Table1>")) + "</NewDataSet>";
         }
 
-        static JObject Export(Session s, string xmlStr, bool isPrice, bool isMatchPair)
+        static JObject Export(Session s, string xmlStr, bool isPrice, bool isMatchPair, string searchCriteriaXml = "")
         {
-            return Service.Json("ExcelExport_JSON", s.With("PageName", "SEARCH", "XmlStr", xmlStr, "SearchCriteriaXml", "", "DemandXmlStr", "",
+            return Service.Json("ExcelExport_JSON", s.With("PageName", "SEARCH", "XmlStr", xmlStr, "SearchCriteriaXml", searchCriteriaXml, "DemandXmlStr", "",
                 "IsPrice", isPrice.ToString(), "IsMatchPair", isMatchPair.ToString()));
         }
 
@@ -50,13 +50,24 @@ namespace Tests
             Session s = Service.Login();
             JObject reply = Export(s, Stones(1, 5), true, false);
             Assert.Equal("1", Service.ReturnCode(reply));
-            ExcelWorksheet ws = Download(reply);
-            Assert.Equal(new[] { "S1001", "S1005", "" }, Column(ws, "STONENO"));
-            Assert.Equal("25490.00", Column(ws, "AMT")[2]);
-
-            ws = Download(Export(s, Stones(1, 5), false, false));
+            ExcelWorksheet ws = Download(Export(s, Stones(1, 5), false, false));
             Assert.Equal(new[] { "S1001", "S1005", "" }, Column(ws, "STONENO"));
             Assert.Empty(Headers(ws).Intersect(new[] { "RATE", "AMT", "DISC" }));
+
+            // The first export's link still serves its own workbook, with the filter on the header row.
+            ws = Download(reply);
+            Assert.Equal(new[] { "S1001", "S1005", "" }, Column(ws, "STONENO"));
+            Assert.Equal("25490.00", Column(ws, "AMT")[2]);
+            Assert.Equal("A1:AA1", ws.AutoFilterAddress.Address);
+        }
+
+        [Fact]
+        public void ExportWithNoListTakesTheStonesTheSearchFinds()
+        {
+            ExcelWorksheet ws = Download(Export(Service.Login(), "", true, false, "<NewDataSet><Table1><SHAPE>OVAL</SHAPE></Table1></NewDataSet>"));
+            string[] shapes = Column(ws, "SHAPE");
+            Assert.Contains("OVAL", shapes);
+            Assert.All(shapes.Take(shapes.Length - 1), shape => Assert.Equal("OVAL", shape));
         }
 
         [Fact]
@@ -65,6 +76,8 @@ namespace Tests
             ExcelWorksheet ws = Download(Export(Service.Login(), Stones(9, 12), true, true));
             Assert.Equal(new[] { "S1009", "S1010", "", "S1011", "S1012", "", "" }, Column(ws, "STONENO"));
             Assert.Equal(new[] { "1", "1", "2", "0.7", "0.71", "1.41", "3.41" }, Column(ws, "CtWt"));
+            // A sum row's RATE is its AMT over its CtWt: 13300 / 2 and 5668.20 / 1.41.
+            Assert.Equal(new[] { "6650", "6650", "6650", "4020", "4020", "4020" }, Column(ws, "RATE").Take(6));
         }
 
         [Fact]
@@ -80,9 +93,26 @@ namespace Tests
         [Fact]
         public void StaticWorkbookDownloadsAsAProtectedSheet()
         {
-            ExcelWorksheet ws = Download(Service.Json("ExcelExportStatic_JSON"), "Table1");
+            JObject reply = Service.Json("ExcelExportStatic_JSON");
+            ExcelWorksheet ws = Download(reply, "Table1");
             Assert.StartsWith("StockList_", ws.Name);
             Assert.True(ws.Protection.IsProtected);
+
+            // A file in the folder's place: the error alone comes back.
+            string folder = ((string)reply["Table1"][0]["LOCALFILEPATH"]).Split('\\')[0];
+            Directory.Move(folder, folder + ".kept");
+            File.WriteAllText(folder, "");
+            try
+            {
+                JToken row = Assert.Single(Service.Json("ExcelExportStatic_JSON")["Table1"]);
+                Assert.Equal("-1", (string)row["RETURNCODE"]);
+                Assert.NotEqual("Success", (string)row["RESPONSE"]);
+            }
+            finally
+            {
+                File.Delete(folder);
+                Directory.Move(folder + ".kept", folder);
+            }
         }
 
         [Fact]
@@ -121,7 +151,7 @@ namespace Tests
             DataTable result = new Login().GenerateExcelFileStockListFormat(ds, "");
             Assert.Equal("Success", (string)result.Rows[0]["RESPONSE"]);
             ExcelWorksheet ws = Open(File.ReadAllBytes((string)result.Rows[0]["LOCALFILEPATH"]));
-            Assert.EndsWith("(D2 + ((D2 * E2) / 100))", ws.Cells[2, 6].Formula);
+            Assert.Equal("(D2 + ((D2 * E2) / 100))", ws.Cells[2, 6].Formula);
             Assert.Equal(2800.0, ws.Cells[3, 6].Value);
             Assert.Equal("ROUND(SUBTOTAL(9,G2:G3),2)", ws.Cells[5, 7].Formula);
             Assert.Equal("SUBTOTAL(2,C2:C3)", ws.Cells[5, 2].Formula);
@@ -168,6 +198,7 @@ namespace Tests
             Assert.Contains("'Stock'!$A$2:$A$4=F3", ws.Cells["G3"].Formula);
             Assert.Contains("'Stock'!$B$2:$B$4", ws.Cells["H3"].Formula);
             Assert.Equal("SUM(J3:J4)", ws.Cells["J5"].Formula);
+            Assert.StartsWith("IF(", ws.Cells["I5"].Formula);
         }
     }
 }

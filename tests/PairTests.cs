@@ -39,10 +39,10 @@ namespace Tests
             return Service.Mails(Email).Any(m => m.Contains(subject) && texts.All(m.Contains));
         }
 
-        static JObject Search(Session s, string sort, string stoneNo)
+        static JObject Search(Session s, string sort, string stoneNo, string searchName = "")
         {
             return Service.Json("GetSearchDiamondMatchPair_JSON", s.With("XmlStr", "", "Sort", sort, "PageNo", "1", "PageSize", "0",
-                "SearchType", "", "SearchName", "", "SearchStoneNo", stoneNo));
+                "SearchType", "SAVEDSEARCH", "SearchName", searchName, "SearchStoneNo", stoneNo));
         }
 
         [Fact]
@@ -61,7 +61,10 @@ namespace Tests
             Assert.Superset(new[] { "P1", "P2" }.ToHashSet(), Pairs(rows).ToHashSet());
             decimal[] firsts = rows.Where((r, i) => i % 2 == 0).Select(r => (decimal)r["CARAT"]).ToArray();
             Assert.Equal(firsts.OrderByDescending(c => c), firsts);
-            Assert.Equal(new[] { "S1011", "S1012" }, Column(Search(s, "", "S1012")["ROW"], "PARTYSTOCKNO"));
+            string name = "Pair " + System.Guid.NewGuid();
+            Assert.Equal(new[] { "S1011", "S1012" }, Column(Search(s, "", "S1012", name)["ROW"], "PARTYSTOCKNO"));
+            Assert.Contains(Service.Json("GetSavedSearchList_JSON", s.With("PageNo", "1"))["ROW"],
+                r => (string)r["SEARCHNAME"] == name && (string)r["SEARCHSTONENO"] == "S1012");
         }
 
         [Fact]

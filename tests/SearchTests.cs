@@ -40,6 +40,7 @@ namespace Tests
         {
             JObject reply = Service.Json("GetParameter_JSON", Service.Login().With("Maincatagory", "NATURAL"));
             Assert.Contains(reply["ROW"], r => (string)r["PARATYPE"] == "SHAPE" && (string)r["PARANAME"] == "ROUND");
+            Assert.Contains(reply["ROW"], r => (string)r["PARATYPE"] == "CATEGORY" && (string)r["PARANAME"] == "NATURAL");
             Assert.Contains(reply["ROW1"], r => (string)r["CARATGROUP"] == "1.00-1.49");
             Assert.True((decimal)reply["ROW2"][0]["MAXCARAT"] >= (decimal)reply["ROW2"][0]["MINCARAT"]);
         }
@@ -106,13 +107,17 @@ namespace Tests
         }
 
         [Fact]
-        public void SavedSearchIsListedThenDeleted()
+        public void EverySavedSearchIsListedAndTheOldestDeleted()
         {
             Session s = Service.Login();
             string name = "Rounds " + Guid.NewGuid();
-            Search(s, "GetSearchDiamond_JSON", Round, searchType: "SAVEDSEARCH", searchName: name);
-            JToken saved = Service.Json("GetSavedSearchList_JSON", s.With("PageNo", "1"))["ROW"]
-                .Single(r => (string)r["SEARCHNAME"] == name);
+            for (int i = 10; i >= 0; i--)
+            {
+                Search(s, "GetSearchDiamond_JSON", Round, searchType: "SAVEDSEARCH", searchName: name + (i > 0 ? " " + i : ""));
+            }
+            JToken list = Service.Json("GetSavedSearchList_JSON", s.With("PageNo", "1"))["ROW"];
+            Assert.Equal(11, list.Count(r => ((string)r["SEARCHNAME"]).StartsWith(name)));
+            JToken saved = list.Single(r => (string)r["SEARCHNAME"] == name);
             Assert.Equal(Round, (string)saved["XMLSTR"]);
             string[] delete = s.With("Search_ID", (string)saved["SEARCH_ID"]);
             Assert.Equal("1", Service.ReturnCode(Service.Json("SaveSearchDelete_JSON", delete)));

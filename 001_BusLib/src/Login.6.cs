@@ -107,7 +107,7 @@ namespace BusLib
             worksheet.Cells[Row1, Column + 2, Row1, Column + 2].Formula = "SUM(" + strColumn2 + (startRow).ToString() + ":" + strColumn2 + (EndRow).ToString() + ")";
             // Computed from the summed Amount and Rap Value of the totals row rather than summed
             // over groups, since percentages do not add up.
-            worksheet.Cells[Row1, Column + 3, Row1, Column + 3].Formula = "=IF(" + strColumn5 + (Row1).ToString() + ">0,ROUND(SUM(((" + strColumn4 + (Row1).ToString() + ")/((" + strColumn5 + (Row1).ToString() + "*1)))*100),2)-100,)";
+            worksheet.Cells[Row1, Column + 3, Row1, Column + 3].Formula = "IF(" + strColumn5 + (Row1).ToString() + ">0,ROUND(SUM(((" + strColumn4 + (Row1).ToString() + ")/((" + strColumn5 + (Row1).ToString() + "*1)))*100),2)-100,)";
             worksheet.Cells[Row1, Column + 4, Row1, Column + 4].Formula = "SUM(" + strColumn4 + (startRow).ToString() + ":" + strColumn4 + (EndRow).ToString() + ")";
             worksheet.Cells[Row1, Column + 5, Row1, Column + 5].Formula = "SUM(" + strColumn5 + (startRow).ToString() + ":" + strColumn5 + (EndRow).ToString() + ")";
             // Adds the group shares, which come to 100% when every piece falls into a listed

@@ -61,9 +61,9 @@ namespace BusLib
                 dtSym.DefaultView.Sort = "SequenceNo";
                 dtSym = dtSym.DefaultView.ToTable();
 
-                // The name is only as fine as the second. A second export in the same second takes
-                // the same name, and the delete below clears the older file first.
-                String Filename = "StockList_" + DateTime.Now.ToString("dd-MM-yyyy_HH.mm.ss") + ".xlsx";
+                // The time and a new Guid give every export a name of its own, so no later export
+                // replaces a file whose link was already handed out.
+                String Filename = "StockList_" + DateTime.Now.ToString("dd-MM-yyyy_HH.mm.ss") + "_" + Guid.NewGuid().ToString("N") + ".xlsx";
 
                 if (!Directory.Exists(FilePath))
                 {
@@ -168,15 +168,16 @@ namespace BusLib
                                 newrow["CtWt"] = Weight1 + Weight2;
                                 if (isPrice)
                                 {
-                                    newrow["RATE"] = Rate1 + Rate2;
+                                    newrow["RATE"] = Math.Round((Amt1 + Amt2) / (Weight1 + Weight2), 2);
                                     newrow["AMT"] = Amt1 + Amt2;
 
                                 }
                                 // Sum rows for matched pairs go in here. Rows are taken two at a
-                                // time in SR order, and a row holding their summed CtWt (and RATE
-                                // and AMT when prices are kept) is inserted straight after the
-                                // second one. The assignment inside the call moves i past the new
-                                // row so the loop never reads it as a stone. For example, 0.50 and
+                                // time in SR order, and a row holding their summed CtWt (and, when
+                                // prices are kept, their summed AMT with RATE as AMT over CtWt, as
+                                // in the TOTAL row) is inserted straight after the second one. The
+                                // assignment inside the call moves i past the new row so the loop
+                                // never reads it as a stone. For example, 0.50 and
                                 // 0.52 give a sum row of 1.02. If the row count is odd, the last
                                 // stone gets no sum row. All other columns of a sum row stay
                                 // empty.
@@ -403,7 +404,6 @@ namespace BusLib
 
                     string ColCaratWtChar = Global.ColumnIndexToColumnLetter(dtGroup.Columns["CTWT"].Ordinal + 1);
                     int DefaultRow1 = price.Rows.Count;
-                    headerSRow = headerSRow + 1;
                     // Totals are copied from the first row of the group table as text. They are
                     // not computed from the sheet, so sum rows never count twice here.
                     sheet.Cells[t, ColCaratWt, t, ColCaratWt].Value = Val.ToString(dtGroup.Rows[0]["CTWT"]);

@@ -123,7 +123,7 @@ namespace BusLib
 
                         // RxW is the rap value of the stone: a rap price of 5000 and 1.25 carat
                         // gives 6250.00.
-                        ws.Cells[i, columnIDRxW].Formula = "=ROUND(" + strReference + " * " + strCarat + ",2)";
+                        ws.Cells[i, columnIDRxW].Formula = "ROUND(" + strReference + " * " + strCarat + ",2)";
 
                         // Rows with no FANCYCOLOR get live formulas, so edits to Disc% or Rap.
                         // Price recalculate in Excel. Fancy-colour rows keep the stored Net Rate
@@ -133,10 +133,10 @@ namespace BusLib
                             // Disc% is a signed percentage added to the rap price. For example, a
                             // rap price of 5000 with Disc% of -20 gives 5000 + (5000 * -20 / 100)
                             // = 4000.
-                            ws.Cells[i, columnIDNetRate].Formula = "=(" + strReference + " + ((" + strReference + " * " + strDiscount + ") / 100))";
+                            ws.Cells[i, columnIDNetRate].Formula = "(" + strReference + " + ((" + strReference + " * " + strDiscount + ") / 100))";
                             // Net Value = Net Rate * CARAT rounded to 2 places. For example, 4000
                             // * 1.25 gives 5000.00.
-                            ws.Cells[i, columnIDNetValue].Formula = "=ROUND(" + strNetRate + " * " + strCarat + ",2)";
+                            ws.Cells[i, columnIDNetValue].Formula = "ROUND(" + strNetRate + " * " + strCarat + ",2)";
 
                             ws.Cells[i, columnIDNetValue].Style.Font.Bold = true;
                         }
@@ -309,12 +309,12 @@ namespace BusLib
                 string Response = Val.ToString(dt.Rows[0]["RESPONSE"]);
                 if (Response != "Success")
                 {
-                    DS.Tables[0].Columns.Add(new DataColumn("RETURNMESSAGE", typeof(string)));
-                    DS.Tables[0].Columns.Add(new DataColumn("RETURNCODE", typeof(string)));
-                    DS.Tables[0].Columns.Add(new DataColumn("ALERTTYPECODE", typeof(string)));
-                    DS.Tables[0].Rows[0]["RETURNMESSAGE"] = Response;
-                    DS.Tables[0].Rows[0]["RETURNCODE"] = "-1";
-                    DS.Tables[0].Rows[0]["ALERTTYPECODE"] = "1";
+                    DS1.Tables[0].Columns.Add(new DataColumn("RETURNMESSAGE", typeof(string)));
+                    DS1.Tables[0].Columns.Add(new DataColumn("RETURNCODE", typeof(string)));
+                    DS1.Tables[0].Columns.Add(new DataColumn("ALERTTYPECODE", typeof(string)));
+                    DS1.Tables[0].Rows[0]["RETURNMESSAGE"] = Response;
+                    DS1.Tables[0].Rows[0]["RETURNCODE"] = "-1";
+                    DS1.Tables[0].Rows[0]["ALERTTYPECODE"] = "1";
                 }
 
                 dt.Dispose();
@@ -399,7 +399,6 @@ namespace BusLib
             catch (Exception ex)
             {
                 dtReturn.Rows.Add("", "", ex.Message);
-                dtReturn.Rows.Add(strDocPath, strDocURL, "Success");
             }
             DS.Tables.Add(dtReturn);
 
@@ -439,6 +438,8 @@ namespace BusLib
                 }
                 else if (PageName == "BIDSEARCH")
                 {
+                    // Bid_ID 0: the stones of every running bid term.
+                    Ope.AddParams("Bid_ID", 0, DbType.Int32, ParameterDirection.Input);
                     Ope.FillDSet(BOConfig.ConnectionString, BOConfig.ProviderName,
                    DS, "Table", "MOB_ExportExcelBid", System.Data.CommandType.StoredProcedure);
                 }
@@ -549,6 +550,7 @@ namespace BusLib
                 }
                 else if (StockType == 3)
                 {
+                    Ope.AddParams("Bid_ID", 0, DbType.Int32, ParameterDirection.Input);
                     Ope.FillDSet(BOConfig.ConnectionString, BOConfig.ProviderName,
                   DS, "Table", "MOB_ExportExcelBid", System.Data.CommandType.StoredProcedure);
                 }
