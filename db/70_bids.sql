@@ -297,9 +297,9 @@ END //
 
 -- The Excel export with the party's bids: the stones XmlStr lists (<Table1><Stock_ID>), or, when it
 -- lists none, the stones open to bid that the search SearchCriteriaXml finds (as MOB_ExportExcel).
--- A Bid_ID other than 0 keeps the stones of that term only; without one (Login.ExportExcel sends
--- none) every running term counts. Each stone the party bid on in a running term counted shows its
--- bid in BID_BACK, BID_PC, BID_TV and BID_DIF; the totals add BIDDISC, BIDRATE, BIDAMT and BIDDIF
+-- A Bid_ID other than 0 keeps the stones of that term only; with 0 (as Login.ExportExcel sends)
+-- every running term counts. Each stone the party bid on in a running term counted shows its bid
+-- in BID_BACK, BID_PC, BID_TV and BID_DIF; the totals add BIDDISC, BIDRATE, BIDAMT and BIDDIF
 -- over those stones.
 CREATE PROCEDURE MOB_ExportExcelBid(IN XmlStr LONGTEXT, IN SearchCriteriaXml LONGTEXT, IN Bid_ID INT, IN Party_ID CHAR(36),
     IN Token VARCHAR(64))
