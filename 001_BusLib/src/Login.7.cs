@@ -136,22 +136,19 @@ namespace BusLib
                     {
                         int RowCount1 = 0;
                         decimal Weight1 = 0;
-                        decimal Rate1 = 0;
                         decimal Amt1 = 0;
                         for (int i = 0; i < price.Rows.Count; i++)
                         {
                             RowCount1 = RowCount1 + 1;
                             decimal Weight2 = 0;
-                            decimal Rate2 = 0;
                             decimal Amt2 = 0;
                             if (RowCount1 == 1)
                             {
-                                // The sums go through Convert.ToDecimal, so a DBNull in CtWt, RATE
-                                // or AMT of any stone throws and fails the whole export.
+                                // The sums go through Convert.ToDecimal, so a DBNull in CtWt or AMT
+                                // of any stone throws and fails the whole export.
                                 Weight1 = Convert.ToDecimal(price.Rows[i]["CtWt"]);
                                 if (isPrice)
                                 {
-                                    Rate1 = Convert.ToDecimal(price.Rows[i]["RATE"]);
                                     Amt1 = Convert.ToDecimal(price.Rows[i]["AMT"]);
 
                                 }
@@ -161,7 +158,6 @@ namespace BusLib
                                 Weight2 = Convert.ToDecimal(price.Rows[i]["CtWt"]);
                                 if (isPrice)
                                 {
-                                    Rate2 = Convert.ToDecimal(price.Rows[i]["RATE"]);
                                     Amt2 = Convert.ToDecimal(price.Rows[i]["AMT"]);
                                 }
                                 DataRow newrow = price.NewRow();
