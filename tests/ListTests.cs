@@ -78,11 +78,13 @@ namespace Tests
         public void AppointmentIsStoredForTheStone()
         {
             JObject reply = Service.Json("Appointment_JSON", Service.Login().With("Stock_ID", Stone, "Cabin_ID", "C2",
-                "AppointmentDate", "2026-03-02", "Remark", "Morning please", "IPAdress", "127.0.0.1"));
+                "AppointmentDate", "2026-03-02", "Remark", "Morning please, café side", "IPAdress", "127.0.0.1"));
             Assert.Equal("1", Service.ReturnCode(reply));
             JToken row = reply["ROW"][0];
             Assert.Equal("S1005", (string)row["STONENO"]);
             Assert.Equal("C2", (string)row["CABIN_ID"]);
+            // The reply's length counts UTF-8 bytes, so a non-ASCII remark comes back whole.
+            Assert.Equal("Morning please, café side", (string)row["REMARK"]);
             Assert.Equal(new System.DateTime(2026, 3, 2), (System.DateTime)row["APPOINTMENTDATE"]);
         }
 

@@ -38,7 +38,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -67,7 +67,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -85,7 +85,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -113,7 +113,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -141,7 +141,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -169,7 +169,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -199,7 +199,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -230,7 +230,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -258,7 +258,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -285,7 +285,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -313,7 +313,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -343,7 +343,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -373,7 +373,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -402,7 +402,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -430,7 +430,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -459,7 +459,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -489,7 +489,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -519,7 +519,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -549,7 +549,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -578,7 +578,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -608,7 +608,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -639,7 +639,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -670,7 +670,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -701,7 +701,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -732,7 +732,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -762,7 +762,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -790,7 +790,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -818,7 +818,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -847,7 +847,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -877,7 +877,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -907,7 +907,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -936,7 +936,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -965,7 +965,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1004,7 +1004,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1032,7 +1032,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1060,7 +1060,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1088,7 +1088,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1116,7 +1116,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1144,7 +1144,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1162,7 +1162,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1191,7 +1191,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1218,7 +1218,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1246,7 +1246,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1274,7 +1274,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1302,7 +1302,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1330,7 +1330,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1359,7 +1359,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1388,7 +1388,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1417,7 +1417,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1446,7 +1446,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1475,7 +1475,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1504,7 +1504,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1533,7 +1533,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1585,7 +1585,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1615,7 +1615,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1645,7 +1645,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1674,7 +1674,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1703,7 +1703,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1732,7 +1732,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1762,7 +1762,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1793,7 +1793,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1822,7 +1822,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1850,7 +1850,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1879,7 +1879,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1908,7 +1908,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1938,7 +1938,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1968,7 +1968,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
@@ -1997,7 +1997,7 @@ namespace WebService
 
             Context.Response.Clear();
             Context.Response.ContentType = "application/json; charset=utf-8";
-            Context.Response.AddHeader("content-length", JSON.Length.ToString());
+            Context.Response.AddHeader("content-length", System.Text.Encoding.UTF8.GetByteCount(JSON).ToString());
             Context.Response.Output.Write(JSON);
             Context.Response.End();
             Context.Response.Flush();
