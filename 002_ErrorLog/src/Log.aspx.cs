@@ -27,21 +27,28 @@ namespace ErrorLog
             {
                 Directory.CreateDirectory(strFilePath);
             }
-            if (!File.Exists(strFileNamePath))
+            // One request at a time checks, creates or appends to the file, so two requests
+            // neither meet a locked file nor both create the day's file.
+            lock (FileLock)
             {
-                using (StreamWriter wrtFile = File.CreateText(strFileNamePath))
+                if (!File.Exists(strFileNamePath))
                 {
-                    wrtFile.WriteLine(Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff")) + "\t "+ strNameOfFunction + " : " + strText);
+                    using (StreamWriter wrtFile = File.CreateText(strFileNamePath))
+                    {
+                        wrtFile.WriteLine(Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff")) + "\t "+ strNameOfFunction + " : " + strText);
+                    }
                 }
-            }
-            else
-            {
-                // File.AppendText also creates a missing file.
-                using (StreamWriter wrtFile = File.AppendText(strFileNamePath))
+                else
                 {
-                    wrtFile.WriteLine(Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff")) + "\t " + strNameOfFunction + ":" + strText );
+                    // File.AppendText also creates a missing file.
+                    using (StreamWriter wrtFile = File.AppendText(strFileNamePath))
+                    {
+                        wrtFile.WriteLine(Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff")) + "\t " + strNameOfFunction + ":" + strText );
+                    }
                 }
             }
         }
+
+        private static readonly object FileLock = new object();
     }
 }
