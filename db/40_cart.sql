@@ -143,15 +143,15 @@ proc: BEGIN
     CALL CartStoneMailRows(Party_ID);
 END //
 
--- Login.WishListDelete sends one Guid as XmlStr: the STOCK_ID of a row of the wish list.
-CREATE PROCEDURE MOB_TRNWishlistDelete(IN XmlStr CHAR(36), IN Party_ID CHAR(36), IN Token VARCHAR(64))
+CREATE PROCEDURE MOB_TRNWishlistDelete(IN XmlStr TEXT, IN Party_ID CHAR(36), IN Token VARCHAR(64))
 proc: BEGIN
     IF NOT fn_ValidToken(Party_ID, Token) THEN CALL ReturnInvalidToken(); LEAVE proc; END IF;
-    DELETE w FROM WishList w WHERE w.Party_ID = Party_ID AND w.Stock_ID = XmlStr;
+    CALL CartReadStones(XmlStr);
+    DELETE w FROM WishList w JOIN CartStone t ON t.Stock_ID = w.Stock_ID WHERE w.Party_ID = Party_ID;
     IF ROW_COUNT() = 0 THEN
-        CALL ReturnMessage('The stone is not in your wish list', '0');
+        CALL ReturnMessage('The stones are not in your wish list', '0');
     ELSE
-        CALL ReturnMessage('The stone was removed from your wish list', '1');
+        CALL ReturnMessage('The stones were removed from your wish list', '1');
     END IF;
 END //
 

@@ -114,14 +114,27 @@ namespace Tests
         }
 
         [Fact]
-        public void UploadDocumentWritesTheFileIntoThePartysFolder()
+        public void UploadDocumentWritesTheFileIntoThePartysFolderOrSaysItCannot()
         {
             var c = NewClient();
             byte[] file = Encoding.ASCII.GetBytes("passport scan");
             JObject reply = Service.Json("UploadDocument_JSON", c.Session.With("Base64String", Convert.ToBase64String(file), "StrExtention", "txt", "DocTypeName", "PASSPORT"));
             Assert.Equal("1", Service.ReturnCode(reply));
             JToken row = reply["ROW"][0];
-            Assert.Equal(file, File.ReadAllBytes(Path.Combine((string)row["PartyDocumentUploadPath"], (string)row["LedgerCode"], (string)row["AttachmentFileName"])));
+            string folder = Path.Combine((string)row["PartyDocumentUploadPath"], (string)row["LedgerCode"]);
+            Assert.Equal(file, File.ReadAllBytes(Path.Combine(folder, (string)row["AttachmentFileName"])));
+
+            // A file in the party folder's place: the upload that cannot be written is refused.
+            Directory.Delete(folder, true);
+            File.WriteAllText(folder, "");
+            try
+            {
+                Assert.Equal("0", Service.ReturnCode(Service.Json("UploadDocument_JSON", c.Session.With("Base64String", Convert.ToBase64String(file), "StrExtention", "txt", "DocTypeName", "PASSPORT"))));
+            }
+            finally
+            {
+                File.Delete(folder);
+            }
         }
 
         [Fact]

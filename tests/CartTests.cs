@@ -48,15 +48,15 @@ namespace Tests
         }
 
         [Fact]
-        public void WishListAddsListsAndRemovesAStone()
+        public void WishListAddsListsAndRemovesStones()
         {
             Session s = Service.Login();
             string[] dates = { "FromDate", "2020-01-01", "ToDate", "2099-12-31", "PageNo", "1" };
-            Assert.Equal("1", Service.ReturnCode(Service.Json("WishlistInsert_JSON", s.With("XmlStr", Stones(3)))));
+            Assert.Equal("1", Service.ReturnCode(Service.Json("WishlistInsert_JSON", s.With("XmlStr", Stones(3, 4)))));
             Assert.True(Mailed("Stones added to your wish list", "S1003"));
             Assert.Contains("S1003", StoneNos(Service.Json("GetMYWishList_JSON", s.With(dates))["ROW"]));
-            Assert.Equal("1", Service.ReturnCode(Service.Json("WishlistDelete_JSON", s.With("XmlStr", StockId(3)))));
-            Assert.DoesNotContain("S1003", StoneNos(Service.Json("GetMYWishList_JSON", s.With(dates))["ROW"]));
+            Assert.Equal("1", Service.ReturnCode(Service.Json("WishlistDelete_JSON", s.With("XmlStr", Stones(3, 4)))));
+            Assert.Empty(StoneNos(Service.Json("GetMYWishList_JSON", s.With(dates))["ROW"]).Intersect(new[] { "S1003", "S1004" }));
         }
 
         [Fact]

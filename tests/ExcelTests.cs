@@ -91,14 +91,14 @@ namespace Tests
         }
 
         [Fact]
-        public void StaticWorkbookDownloadsAsAProtectedSheet()
+        public void StaticWorkbookDownloadsAsAProtectedSheetAndAFolderThatFailsIsReported()
         {
             JObject reply = Service.Json("ExcelExportStatic_JSON");
             ExcelWorksheet ws = Download(reply, "Table1");
             Assert.StartsWith("StockList_", ws.Name);
             Assert.True(ws.Protection.IsProtected);
 
-            // A file in the folder's place: the error alone comes back.
+            // A file in the folder's place: the error alone comes back, and an export says so in ZMESSAGE.
             string folder = ((string)reply["Table1"][0]["LOCALFILEPATH"]).Split('\\')[0];
             Directory.Move(folder, folder + ".kept");
             File.WriteAllText(folder, "");
@@ -107,6 +107,7 @@ namespace Tests
                 JToken row = Assert.Single(Service.Json("ExcelExportStatic_JSON")["Table1"]);
                 Assert.Equal("-1", (string)row["RETURNCODE"]);
                 Assert.NotEqual("Success", (string)row["RESPONSE"]);
+                Assert.Equal("0", Service.ReturnCode(Export(Service.Login(), Stones(1), true, false)));
             }
             finally
             {

@@ -62,6 +62,7 @@ namespace BusLib
             }
             catch (Exception ex)
             {
+                Dset = new DataSet();
                 StackFrame stActual = new StackTrace(ex, true).GetFrame(0);
                 Dset.DataSetName = BOConfig.DSNAME; Dset.Tables.Add(CreateReturnDataTable());
                 DataRow dr = Dset.Tables[0].NewRow();
@@ -90,6 +91,7 @@ namespace BusLib
             }
             catch (Exception ex)
             {
+                Dset = new DataSet();
                 StackFrame stActual = new StackTrace(ex, true).GetFrame(0);
                 Dset.DataSetName = BOConfig.DSNAME; Dset.Tables.Add(CreateReturnDataTable());
                 DataRow dr = Dset.Tables[0].NewRow();
@@ -118,6 +120,7 @@ namespace BusLib
             }
             catch (Exception ex)
             {
+                Dset = new DataSet();
                 StackFrame stActual = new StackTrace(ex, true).GetFrame(0);
                 Dset.DataSetName = BOConfig.DSNAME; Dset.Tables.Add(CreateReturnDataTable());
                 DataRow dr = Dset.Tables[0].NewRow();
@@ -146,6 +149,7 @@ namespace BusLib
             }
             catch (Exception ex)
             {
+                Dset = new DataSet();
                 StackFrame stActual = new StackTrace(ex, true).GetFrame(0);
                 Dset.DataSetName = BOConfig.DSNAME; Dset.Tables.Add(CreateReturnDataTable());
                 DataRow dr = Dset.Tables[0].NewRow();
@@ -205,7 +209,7 @@ namespace BusLib
                     }
                     else
                     {
-                        Dset.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(Dset.Tables[0].Rows[0]["RETURNMESSAGE"]) + ".";
+                        Dset.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(Dset.Tables[0].Rows[0]["RETURNMESSAGE"]) + ", Email could not be sent due to some technical error";
                     }
 
                     if ((GetEmailBody_Seller(Val.ToString(dr["SELLERNAME"]), Val.ToString(dr["SELLEREMAILID"]),

@@ -436,7 +436,7 @@ namespace BusLib
             try
             {
                 Ope.ClearParams();
-                Ope.AddParams("XmlStr", XmlStr, DbType.Guid, ParameterDirection.Input);
+                Ope.AddParams("XmlStr", XmlStr, DbType.Xml, ParameterDirection.Input);
                 Ope.AddParams("Party_ID", Party_ID, DbType.Guid, ParameterDirection.Input);
                 Ope.AddParams("Source", Source, DbType.String, ParameterDirection.Input);
                 Ope.AddParams("Token", Token, DbType.String, ParameterDirection.Input);

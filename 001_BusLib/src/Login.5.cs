@@ -203,6 +203,9 @@ namespace BusLib
                     catch (Exception)
                     {
                     }
+                    // Text that is not valid base64 throws here, before the old file is deleted,
+                    // and the caller gets an error row even though the database row already exists.
+                    byte[] bytes = Base64String != "" ? Convert.FromBase64String(Base64String) : null;
                     // The previous file for this party is deleted before the new one is written,
                     // and a delete failure is ignored. If the old name is empty, the path ends in
                     // a folder, File.Exists returns false and nothing is deleted.
@@ -219,22 +222,11 @@ namespace BusLib
                     }
                     AttachmentFileName = FolderPath + "\\" + AttachmentFileName;
 
-                    // An empty string saves the database row without writing any file. Text that
-                    // is not valid base64 throws here, and the caller gets an error row even
-                    // though the database row already exists.
+                    // An empty string saves the database row without writing any file. A failure
+                    // to write the file reaches the catch below, so the caller gets an error row.
                     if (Base64String != "")
                     {
-                        // Any failure to write the file is ignored, so the returned message
-                        // reports what the stored procedure said, whether or not the file was
-                        // written.
-                        byte[] bytes = Convert.FromBase64String(Base64String);
-                        try
-                        {
-                            File.WriteAllBytes(AttachmentFileName, bytes.ToArray());
-                        }
-                        catch (Exception)
-                        {
-                        }
+                        File.WriteAllBytes(AttachmentFileName, bytes.ToArray());
                     }
                 }
                 else if (Dset != null && Dset.Tables.Count == 1)
@@ -285,6 +277,7 @@ namespace BusLib
             }
             catch (Exception Ex)
             {
+                Dset = new DataSet();
                 StackFrame frame = new StackTrace(Ex, true).GetFrame(0);
                 Dset.DataSetName = BOConfig.DSNAME;
                 Dset.Tables.Add(CreateReturnDataTable());

@@ -474,7 +474,8 @@ namespace BusLib
 
                 if (Val.ToString(dt.Rows[0]["RESPONSE"]) != "Success")
                 {
-                    DS1.Tables[0].TableName = BOConfig.TABLE;
+                    DS1.DataSetName = BOConfig.DSNAME;
+                    DS1.Tables[0].TableName = BOConfig.ZMESSAGE;
                     DS1.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(dt.Rows[0]["RESPONSE"]);
                     DS1.Tables[0].Rows[0]["RETURNCODE"] = "0";
                     DS1.Tables[0].Rows[0]["ALERTTYPECODE"] = "0";

@@ -266,10 +266,11 @@ namespace BusLib
             }
             catch (Exception ex)
             {
-                // Here the set is not recreated before the message table is added. Tables[0] is
-                // the message table only when the fill added nothing before it threw.
+                // The set is recreated, so Tables[0] is the message table even when the fill
+                // added a table before it threw.
                 var fn = new StackTrace(ex, true).GetFrame(0);
 
+                ds = new DataSet();
                 ds.DataSetName = BOConfig.DSNAME;
                 ds.Tables.Add(CreateReturnDataTable());
 

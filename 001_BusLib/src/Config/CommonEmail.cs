@@ -255,9 +255,8 @@ namespace BusLib.Config
                 eMail.IsBodyHtml = true;
                 eMail.Priority = MailPriority.High;
 
-                // A null path passes this check and then reaches the Attachment constructor, which
-                // throws for null; only the empty string skips the attachment.
-                if (pStrAttachment != "")
+                // A null or empty path skips the attachment.
+                if (!string.IsNullOrEmpty(pStrAttachment))
                 {
                     Attachment attachment;
                     attachment = new Attachment(pStrAttachment);
@@ -265,8 +264,8 @@ namespace BusLib.Config
 
                 }
 
-                // Neither the message nor the client is disposed here, so an attached file can
-                // stay open after the send.
+                // The message and the client are disposed once the send has finished or failed,
+                // which also releases an attached file.
                 SmtpClient smtp = new SmtpClient();
 
                 System.Net.NetworkCredential loginInfo = new System.Net.NetworkCredential(pClsProperty.SMTPEMAILUSERNAME, pClsProperty.SMTPEMAILPASSWORD);
@@ -277,7 +276,11 @@ namespace BusLib.Config
                 smtp.Credentials = loginInfo;
                 smtp.EnableSsl = pClsProperty.SMTPENABLESSL;
 
-                smtp.Send(eMail);
+                using (eMail)
+                using (smtp)
+                {
+                    smtp.Send(eMail);
+                }
                 return "SUCCESS";
             }
             catch (Exception ex)
@@ -391,8 +394,8 @@ namespace BusLib.Config
 
                 string StrFileName = string.Empty;
 
-                // The message and client are not disposed because SendAsync is still using them
-                // after this method returns.
+                // The message and client are disposed by SendCompleted, because SendAsync is
+                // still using them after this method returns.
                 MailMessage eMail = new MailMessage();
 
                 MailAddress eFrom = new MailAddress(pClsProperty.SMTPEMAILUSERNAME, pClsProperty.SMTPDISPLAYNAME);
@@ -428,9 +431,8 @@ namespace BusLib.Config
                     }
                 }
 
-                // A null attachment path gets past this check and throws when the Attachment is
-                // built; the catch returns that message and nothing is sent.
-                if (pStrAttachment != "")
+                // A null or empty path skips the attachment, as in the synchronous sender.
+                if (!string.IsNullOrEmpty(pStrAttachment))
                 {
                     eMail.Attachments.Add(new Attachment(pStrAttachment));
                 }
@@ -448,9 +450,10 @@ namespace BusLib.Config
                 smtp.UseDefaultCredentials = false;
                 smtp.Credentials = loginInfo;
                 smtp.EnableSsl = pClsProperty.SMTPENABLESSL;
-                // With no SendCompleted handler attached, the result of the send is never
-                // observed. A second SendAsync on the same client before the first ends would
-                // throw, but this method creates a new client each call.
+                // The result of the send is not observed beyond releasing the message and client.
+                // A second SendAsync on the same client before the first ends would throw, but
+                // this method creates a new client each call.
+                smtp.SendCompleted += (sender, e) => { eMail.Dispose(); smtp.Dispose(); };
                 smtp.SendAsync(eMail, null);
                 return "Email Sent Successfully";
             }
