@@ -4,7 +4,7 @@
 #     nginx on HTTP_PORT, MariaDB on HTTP_PORT+1, the mail server on HTTP_PORT+2 and
 #     fastcgi-mono-server4 on HTTP_PORT+3. The database is created and loaded from db/ when
 #     DATA_DIR has none; mails land in DATA_DIR/mail/new. ERRORLOG_DIR, a copy of
-#     002_ErrorLog/example, is served at /errorlog/ and logs to ERRORLOG_DIR/Logs.
+#     ErrorLog/example, is served at /errorlog/ and logs to ERRORLOG_DIR/Logs.
 #   scripts/services.sh stop DATA_DIR
 set -eu
 root=$(cd "$(dirname "$0")/.." && pwd)

@@ -11,10 +11,10 @@ port=${TEST_PORT:-18080}
 scripts/services.sh stop "$data"
 rm -rf "$data"
 mkdir -p "$data/site"
-cp -r 003_WebService/WebService.asmx 003_WebService/bin "$data/site/"
-sed "s/Port=8081;/Port=$((port + 1));/" 003_WebService/Web.config > "$data/site/Web.config"
+cp -r WebService/WebService.asmx WebService/bin "$data/site/"
+sed "s/Port=8081;/Port=$((port + 1));/" WebService/Web.config > "$data/site/Web.config"
 mkdir -p "$data/errorlog"
-cp -r 002_ErrorLog/example/Log.ashx 002_ErrorLog/example/bin "$data/errorlog/"
+cp -r ErrorLog/example/Log.ashx ErrorLog/example/bin "$data/errorlog/"
 trap 'scripts/services.sh stop "$data"' EXIT
 scripts/services.sh start "$data" "$data/site" "$port" "$data/errorlog"
 export WEBSERVICE_URL=http://127.0.0.1:$port/ MAILDIR=$data/mail/new ERRORLOG_DIR=$data/errorlog MONO_IOMAP=all
