@@ -222,7 +222,6 @@ namespace BusLib
                         Dset.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(Dset.Tables[0].Rows[0]["RETURNMESSAGE"]) + ".";
                     }
                     Dset.Tables.Remove(BOConfig.TABLE);
-                    dr = null;
                 }
                 else if (Dset != null && Dset.Tables.Count == 1)
                 {
@@ -268,7 +267,6 @@ namespace BusLib
                         Dset.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(Dset.Tables[0].Rows[0]["RETURNMESSAGE"]) + ", Email could not be sent due to some technical error";
                     }
                     Dset.Tables.Remove(BOConfig.TABLE);
-                    dr = null;
                 }
                 else if (Dset != null && Dset.Tables.Count == 1)
                 {
@@ -314,7 +312,6 @@ namespace BusLib
                         Dset.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(Dset.Tables[0].Rows[0]["RETURNMESSAGE"]) + ", Email could not be sent due to some technical error";
                     }
                     Dset.Tables.Remove(BOConfig.TABLE);
-                    dr = null;
                 }
                 else if (Dset != null && Dset.Tables.Count == 1)
                 {

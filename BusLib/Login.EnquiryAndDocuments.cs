@@ -57,18 +57,17 @@ namespace BusLib
                     Dset.DataSetName = BOConfig.DSNAME;
                     Dset.Tables[0].TableName = BOConfig.ZMESSAGE;
                     Dset.Tables[1].TableName = BOConfig.TABLE;
-                    StringBuilder XmlStr1 = new StringBuilder();
                     // Only the first detail row gives the enquiry number, party name and address;
                     // the whole table goes to the e-mail body.
                     DataRow dr = Dset.Tables[1].Rows[0];
-                    string ErpResult = GetEmailBody_Enquiry(StockType,
+                    string EmailResult = GetEmailBody_Enquiry(StockType,
                                           Val.ToString(dr["ENQUIRYNO"]),
                                           Val.ToString(dr["PARTYNAME"]),
                                           Val.ToString(dr["EMAILID"]),
                                           Dset.Tables[1]);
                     // Success must match exactly here, while ContactUSInsert accepts any result
                     // that contains SUCCESS in any case.
-                    if (ErpResult == "SUCCESS")
+                    if (EmailResult == "SUCCESS")
                     {
                         Dset.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(Dset.Tables[0].Rows[0]["RETURNMESSAGE"]) + ", also sent you email";
                     }
@@ -79,7 +78,6 @@ namespace BusLib
                     // The detail table is removed after the e-mail step, so the caller only gets
                     // the status message.
                     Dset.Tables.Remove(BOConfig.TABLE);
-                    dr = null;
                 }
                 else if (Dset != null && Dset.Tables.Count == 1)
                 {
@@ -183,7 +181,7 @@ namespace BusLib
                     Dset.Tables[0].TableName = BOConfig.ZMESSAGE;
                     Dset.Tables[1].TableName = BOConfig.TABLE;
                     DataRow dr = Dset.Tables[1].Rows[0];
-                    String Database = Val.ToString(dr["OldAttachementFileName"]);
+                    string OldAttachmentFileName = Val.ToString(dr["OldAttachementFileName"]);
                     string PartyCode = Val.ToString(dr["LedgerCode"]);
                     string PartyDocumentUploadPath = Val.ToString(dr["PartyDocumentUploadPath"]);
                     AttachmentFileName = Val.ToString(dr["AttachmentFileName"]);
@@ -209,7 +207,7 @@ namespace BusLib
                     // The previous file for this party is deleted before the new one is written,
                     // and a delete failure is ignored. If the old name is empty, the path ends in
                     // a folder, File.Exists returns false and nothing is deleted.
-                    string FolderNameWithImage = PartyDocumentUploadPath + "\\" + PartyCode + "\\" + Database;
+                    string FolderNameWithImage = PartyDocumentUploadPath + "\\" + PartyCode + "\\" + OldAttachmentFileName;
                     try
                     {
                         if (System.IO.File.Exists(FolderNameWithImage))
@@ -226,7 +224,7 @@ namespace BusLib
                     // to write the file reaches the catch below, so the caller gets an error row.
                     if (Base64String != "")
                     {
-                        File.WriteAllBytes(AttachmentFileName, bytes.ToArray());
+                        File.WriteAllBytes(AttachmentFileName, bytes);
                     }
                 }
                 else if (Dset != null && Dset.Tables.Count == 1)
@@ -318,12 +316,12 @@ namespace BusLib
                 {
                     Dset.DataSetName = BOConfig.DSNAME;
                     Dset.Tables[0].TableName = BOConfig.ZMESSAGE;
-                    string ErpResult = GetEmailBody_ContactUs(FirstName,
+                    string EmailResult = GetEmailBody_ContactUs(FirstName,
                                            PhoneNo,
                                            EmailID,
                                            Subject,
                                            Message);
-                    if (ErpResult.ToUpper().Contains("SUCCESS"))
+                    if (EmailResult.ToUpper().Contains("SUCCESS"))
                     {
                         Dset.Tables[0].Rows[0]["RETURNMESSAGE"] = Val.ToString(Dset.Tables[0].Rows[0]["RETURNMESSAGE"]) + ", also sent you email";
                     }
@@ -420,7 +418,7 @@ namespace BusLib
         {
             // Title and group headers use white bold text on this teal fill.
             Color HeaderCellColor = Color.FromArgb(51, 164, 171);
-            Color HeaderCellColor1 = Color.White;
+            Color HeaderFontColor = Color.White;
             string FontName = "Calibri";
             float FontSize = 9;
             //Make a HeaderCell
@@ -438,7 +436,7 @@ namespace BusLib
             worksheet.Cells[2, 3, 4, 13].Style.Fill.PatternType = ExcelFillStyle.Solid;
             worksheet.Cells[2, 3, 4, 13].Style.Fill.PatternColor.SetColor(HeaderCellColor);
             worksheet.Cells[2, 3, 4, 13].Style.Fill.BackgroundColor.SetColor(HeaderCellColor);
-            worksheet.Cells[2, 3, 4, 13].Style.Font.Color.SetColor(HeaderCellColor1);
+            worksheet.Cells[2, 3, 4, 13].Style.Font.Color.SetColor(HeaderFontColor);
 
             // Takes the distinct groups, each of which may have many code rows, and sorts them by
             // PARATYPE_ID so the sheet order does not depend on the row order of pDtab.
@@ -486,7 +484,7 @@ namespace BusLib
                 worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Fill.PatternType = ExcelFillStyle.Solid;
                 worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Fill.PatternColor.SetColor(HeaderCellColor);
                 worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Fill.BackgroundColor.SetColor(HeaderCellColor);
-                worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Font.Color.SetColor(HeaderCellColor1);
+                worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Font.Color.SetColor(HeaderFontColor);
                 worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Font.Name = FontName;
                 worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Font.Size = 11;
                 worksheet.Cells[RowID, ColumnID, RowID, ColumnID + 1].Style.Font.Bold = true;

@@ -215,9 +215,6 @@ namespace BusLib
             }
             catch (Exception ex)
             {
-                // This fresh table is replaced by CreateReturnDataTable two lines down. The table
-                // actually returned is the one with the message columns.
-                dt = new DataTable();
                 var fn = new StackTrace(ex, true).GetFrame(0);
                 dt = CreateReturnDataTable();
                 var dr = dt.NewRow();

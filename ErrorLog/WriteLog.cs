@@ -21,7 +21,7 @@ namespace ErrorLog
             string strFilePath = HttpContext.Current.Server.MapPath("~/Logs/");
             // File name is the day in ddMMyyyy, e.g. 5 March 2024 gives 05032024.txt, so each
             // calendar day gets its own file; dd/MM order matters for sorting by name.
-            string strFileNamePath = strFilePath + Convert.ToString(DateTime.Today.ToString("ddMMyyyy"))+".txt";
+            string strFileNamePath = strFilePath + DateTime.Today.ToString("ddMMyyyy")+".txt";
 
             if (!Directory.Exists(strFilePath))
             {
@@ -35,7 +35,7 @@ namespace ErrorLog
                 {
                     using (StreamWriter wrtFile = File.CreateText(strFileNamePath))
                     {
-                        wrtFile.WriteLine(Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff")) + "\t "+ strNameOfFunction + " : " + strText);
+                        wrtFile.WriteLine(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff") + "\t "+ strNameOfFunction + " : " + strText);
                     }
                 }
                 else
@@ -43,7 +43,7 @@ namespace ErrorLog
                     // File.AppendText also creates a missing file.
                     using (StreamWriter wrtFile = File.AppendText(strFileNamePath))
                     {
-                        wrtFile.WriteLine(Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff")) + "\t " + strNameOfFunction + ":" + strText );
+                        wrtFile.WriteLine(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss:fff") + "\t " + strNameOfFunction + ":" + strText );
                     }
                 }
             }
