@@ -53,7 +53,6 @@ namespace BusLib
                 }
                 FileInfo newFile = new FileInfo(strDocPath);
                 Color color = Color.Yellow;
-                Color Black = Color.Black;
                 string font = "Calibri";
                 float fontsize = 11;
                 int startrow = 0;
@@ -68,7 +67,6 @@ namespace BusLib
 
                     startrow = 1;
                     strcol = 1;
-                    intendrow = startrow;
                     endcol = dt.Columns.Count;
 
                     // Row 1 is the header written by LoadFromDataTable, so the data occupies rows
@@ -94,7 +92,7 @@ namespace BusLib
                     ws.Cells[startrow, 1, startrow, endcol].Style.Fill.PatternType = ExcelFillStyle.Solid;
                     ws.Cells[startrow, 1, startrow, endcol].Style.Fill.PatternColor.SetColor(color);
                     ws.Cells[startrow, 1, startrow, endcol].Style.Fill.BackgroundColor.SetColor(color);
-                    ws.Cells[startrow, 1, startrow, endcol].Style.Font.Color.SetColor(Black);
+                    ws.Cells[startrow, 1, startrow, endcol].Style.Font.Color.SetColor(Color.Black);
 
                     // EPPlus columns are 1-based and DataTable ordinals are 0-based, hence the +
                     // 1. Each of these columns must exist in the result set, or the lookup throws
@@ -159,10 +157,8 @@ namespace BusLib
                     // The totals row sits two rows below the last data row, which leaves one blank
                     // row. With 10 stones the data ends at row 11 and the totals go in row 13.
                     intendrow = intendrow + 2;
-                    string strNetValue = Global.ColumnIndexToColumnLetter(dt.Columns["RxW"].Ordinal + 1);
+                    string strRxW = Global.ColumnIndexToColumnLetter(dt.Columns["RxW"].Ordinal + 1);
                     string strCarat1 = Global.ColumnIndexToColumnLetter(dt.Columns["CARAT"].Ordinal + 1);
-                    string strDiscount1 = Global.ColumnIndexToColumnLetter(dt.Columns["Disc%"].Ordinal + 1);
-                    string strNetRate1 = Global.ColumnIndexToColumnLetter(dt.Columns["Net Rate"].Ordinal + 1);
                     string strNetValue1 = Global.ColumnIndexToColumnLetter(dt.Columns["Net Value"].Ordinal + 1);
                     int endrow = dt.Rows.Count + 1;
 
@@ -174,13 +170,12 @@ namespace BusLib
                     // SUBTOTAL(2, ...) counts the numeric CARAT cells, which gives the stone
                     // count, and places it under SHAPENAME. SUBTOTAL ignores rows hidden by a
                     // filter, so the totals follow whatever the user filters.
-                    ws.Cells[intendrow, columnIDSHAPENAME, intendrow, columnIDSHAPENAME].Formula = "SUBTOTAL(2," + strCarat1 + Convert.ToString(startrow + 0) + ":" + strCarat1 + Convert.ToString(endrow) + ")";
-                    ws.Cells[intendrow, columnIDCarat, intendrow, columnIDCarat].Formula = "ROUND(SUBTOTAL(9," + strCarat1 + Convert.ToString(startrow + 0) + ":" + strCarat1 + Convert.ToString(endrow) + "),2)";
+                    ws.Cells[intendrow, columnIDSHAPENAME, intendrow, columnIDSHAPENAME].Formula = "SUBTOTAL(2," + strCarat1 + Convert.ToString(startrow) + ":" + strCarat1 + Convert.ToString(endrow) + ")";
+                    ws.Cells[intendrow, columnIDCarat, intendrow, columnIDCarat].Formula = "ROUND(SUBTOTAL(9," + strCarat1 + Convert.ToString(startrow) + ":" + strCarat1 + Convert.ToString(endrow) + "),2)";
 
 
-                    // This sums RxW, the rap value, even though the variable is named strNetValue.
-                    ws.Cells[intendrow, columnIDRxW, intendrow, columnIDRxW].Formula = "SUBTOTAL(9," + strNetValue + Convert.ToString(startrow + 0) + ":" + strNetValue + Convert.ToString(endrow) + ")";
-                    ws.Cells[intendrow, columnIDNetValue, intendrow, columnIDNetValue].Formula = "ROUND(SUBTOTAL(9," + strNetValue1 + Convert.ToString(startrow + 0) + ":" + strNetValue1 + Convert.ToString(endrow) + "),2)";
+                    ws.Cells[intendrow, columnIDRxW, intendrow, columnIDRxW].Formula = "SUBTOTAL(9," + strRxW + Convert.ToString(startrow) + ":" + strRxW + Convert.ToString(endrow) + ")";
+                    ws.Cells[intendrow, columnIDNetValue, intendrow, columnIDNetValue].Formula = "ROUND(SUBTOTAL(9," + strNetValue1 + Convert.ToString(startrow) + ":" + strNetValue1 + Convert.ToString(endrow) + "),2)";
 
                     // The average net rate is total Net Value / total CARAT for the totals row,
                     // rounded to whole units. For example, 50000 / 12.5 gives 4000. A zero carat
@@ -189,7 +184,7 @@ namespace BusLib
                     // The overall discount is (total Net Value / total RxW - 1) * 100. For
                     // example, 50000 / 62500 gives -20.00. It must reference the totals row, not
                     // the data rows.
-                    ws.Cells[intendrow, columnIDDiscPercent, intendrow, columnIDDiscPercent].Formula = "ROUND((" + strNetValue1 + Convert.ToString(intendrow) + "/" + strNetValue + Convert.ToString(intendrow) + "-1 ) * 100,2)";
+                    ws.Cells[intendrow, columnIDDiscPercent, intendrow, columnIDDiscPercent].Formula = "ROUND((" + strNetValue1 + Convert.ToString(intendrow) + "/" + strRxW + Convert.ToString(intendrow) + "-1 ) * 100,2)";
 
 
                     ws.Cells[intendrow, strcol, intendrow, endcol].Style.Font.Bold = true;
@@ -318,9 +313,7 @@ namespace BusLib
                 }
 
                 dt.Dispose();
-                dt = null;
                 DS.Dispose();
-                DS = null;
 
                 return DS1;
             }
@@ -377,8 +370,6 @@ namespace BusLib
                     System.IO.File.Delete(strDocPath);
                 }
                 FileInfo newFile = new FileInfo(strDocPath);
-                Color color = Color.FromArgb(51,164,171);
-                Color White = Color.White;
                 
 
                 using (ExcelPackage pck = new ExcelPackage(newFile))
@@ -491,9 +482,7 @@ namespace BusLib
                 }
 
                 dt.Dispose();
-                dt = null;
                 DS.Dispose();
-                DS = null;
 
                 return DS1;
             }
@@ -636,9 +625,7 @@ namespace BusLib
                 DS1.DataSetName = BOConfig.DSNAME;
                 DS1.Tables[0].TableName = BOConfig.ZMESSAGE;
                 dt.Dispose();
-                dt = null;
                 DS.Dispose();
-                DS = null;
 
                 return DS1;
             }

@@ -45,7 +45,6 @@ namespace BusLib
 
                 price = price.DefaultView.ToTable();
                 blocklist.DefaultView.Sort = "FromCarat";
-                blocklist.DefaultView.ToTable();
                 dtShape.DefaultView.Sort = "SequenceNo";
                 dtShape = dtShape.DefaultView.ToTable();
                 dtFlo.DefaultView.Sort = "SequenceNo";
@@ -88,7 +87,6 @@ namespace BusLib
                 headerSRow = 1;
                 headerSCol = 1;
                 headerERow = headerSRow;
-                headerECol = price.Columns.Count;
 
                 // This is worked out before any columns are dropped. The removals below never
                 // touch bid columns, so the flag stays true for the rest of the method.
@@ -124,9 +122,6 @@ namespace BusLib
                     }
                     
 
-                    headerSRow = 1;
-                    headerSCol = 1;
-                    headerERow = headerSRow;
                     // Recounted because the removals above can shrink the column count. Every
                     // styled range and the header loop depend on this width.
                     headerECol = price.Columns.Count;
@@ -197,7 +192,6 @@ namespace BusLib
                         sheet.Cells[headerSRow, headerSCol, headerERow, headerECol].Style.Font.Name = fontName;
                         sheet.Cells[headerSRow, headerSCol, headerERow, headerECol].Style.Font.Size = fontSize;
                         sheet.Column(1).Width = 10;
-                        //2.
                         sheet.Cells[headerSRow, headerSCol, headerSRow, headerECol].Style.Font.Bold = true;
                         sheet.Cells[headerSRow, headerSCol, headerSRow, headerECol].Style.Border.Bottom.Style = ExcelBorderStyle.Double;
                         sheet.Cells[headerSRow, headerSCol, headerSRow, headerECol].Style.Border.Left.Style = ExcelBorderStyle.Double;
@@ -212,7 +206,6 @@ namespace BusLib
                         sheet.Cells[headerSRow, 1, headerSRow, headerECol].Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
                         sheet.Cells[headerSRow, 1, headerSRow, headerECol].Style.VerticalAlignment = ExcelVerticalAlignment.Center;
                         sheet.Cells[1, 1, headerERow, headerECol].AutoFitColumns();
-                        //3.
                         sheet.View.FreezePanes(2, 1);
 
                         #endregion
@@ -230,7 +223,6 @@ namespace BusLib
                         sheet.Cells[headerSRow, headerSCol, headerERow, headerECol].Style.Font.Name = fontName;
                         sheet.Cells[headerSRow, headerSCol, headerERow, headerECol].Style.Font.Size = fontSize;
                         sheet.Column(1).Width = 10;
-                        //2.
                         sheet.Cells[headerSRow, headerSCol, headerSRow, headerECol].Style.Font.Bold = true;
                         sheet.Cells[headerSRow, headerSCol, headerSRow, headerECol].Style.Border.Bottom.Style = ExcelBorderStyle.Double;
                         sheet.Cells[headerSRow, headerSCol, headerSRow, headerECol].Style.Border.Left.Style = ExcelBorderStyle.Double;
@@ -245,7 +237,6 @@ namespace BusLib
                         sheet.Cells[headerSRow, 1, headerSRow, headerECol].Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
                         sheet.Cells[headerSRow, 1, headerSRow, headerECol].Style.VerticalAlignment = ExcelVerticalAlignment.Center;
                         sheet.Cells[1, 1, headerERow, headerECol].AutoFitColumns();
-                        //3.
                         sheet.View.FreezePanes(2, 1);
                         #endregion
                     }
@@ -256,7 +247,7 @@ namespace BusLib
                     // keep 0-based values and add 1 where they are used, others add it here. A
                     // column that isn't present makes the lookup return null and throws. Lookups
                     // run after the removals, so the positions reflect the final layout.
-                    int CertColumn = price.Columns["VideoUrl"].Ordinal;
+                    int VideoUrlColumn = price.Columns["VideoUrl"].Ordinal;
                     int ImageUrlColumn = price.Columns["ImageUrl"].Ordinal;
                     int LABColumn = price.Columns["LAB"].Ordinal;
                     int Colrxw = price.Columns["RXW"].Ordinal + 1;
@@ -275,8 +266,8 @@ namespace BusLib
                     if (IsBid & bidColumns)
                     {
                         ColBidRate = price.Columns["BID_PC"].Ordinal + 1;
-                        ColBidAmt = price.Columns["BID_BACK"].Ordinal + 1;
-                        ColBidDisc = price.Columns["BID_TV"].Ordinal + 1;
+                        ColBidDisc = price.Columns["BID_BACK"].Ordinal + 1;
+                        ColBidAmt = price.Columns["BID_TV"].Ordinal + 1;
                         ColBidDif = price.Columns["BID_DIF"].Ordinal + 1;
                     }
 
@@ -319,7 +310,6 @@ namespace BusLib
                     }
                     #endregion
 
-                    DefaultRow = price.Rows.Count;
                     #region Record Loop
                     for (int r1 = 1; r1 <= DefaultRow; r1++)
                     {
@@ -338,16 +328,16 @@ namespace BusLib
                             // as loaded.
                             if (!Val.ToString(price.Rows[r1 - 1]["VIDEOURL"]).Trim().Equals(string.Empty))
                             {
-                                sheet.Cells[r1 + 1, CertColumn + 1].Value = "Video";
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Value = "Video";
                                 // new Uri throws on text that isn't an absolute URI. One bad link
                                 // fails the whole export through the outer catch.
-                                sheet.Cells[r1 + 1, CertColumn + 1].Hyperlink = new Uri(Val.ToString(price.Rows[r1 - 1]["VIDEOURL"]));
-                                sheet.Cells[r1 + 1, CertColumn + 1].Style.Font.Name = fontName;
-                                sheet.Cells[r1 + 1, CertColumn + 1].Style.Font.Bold = true;
-                                sheet.Cells[r1 + 1, CertColumn + 1].Style.Font.Color.SetColor(System.Drawing.Color.FromArgb(0, 112, 192));
-                                sheet.Cells[r1 + 1, CertColumn + 1].Style.Font.UnderLine = true;
-                                sheet.Cells[r1 + 1, CertColumn + 1].Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
-                                sheet.Cells[r1 + 1, CertColumn + 1].Style.VerticalAlignment = ExcelVerticalAlignment.Center;
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Hyperlink = new Uri(Val.ToString(price.Rows[r1 - 1]["VIDEOURL"]));
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Style.Font.Name = fontName;
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Style.Font.Bold = true;
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Style.Font.Color.SetColor(System.Drawing.Color.FromArgb(0, 112, 192));
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Style.Font.UnderLine = true;
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
+                                sheet.Cells[r1 + 1, VideoUrlColumn + 1].Style.VerticalAlignment = ExcelVerticalAlignment.Center;
                             }
 
                             if (!Val.ToString(price.Rows[r1 - 1]["IMAGEURL"]).Trim().Equals(string.Empty))
@@ -398,16 +388,11 @@ namespace BusLib
 
                     sheet.Cells[t, 6, t, 6].Value = "TOTAL";
 
-                    string ColCaratWtChar = Global.ColumnIndexToColumnLetter(dtGroup.Columns["CTWT"].Ordinal + 1);
-                    int DefaultRow1 = price.Rows.Count;
                     // Totals are copied from the first row of the group table as text. They are
                     // not computed from the sheet, so sum rows never count twice here.
                     sheet.Cells[t, ColCaratWt, t, ColCaratWt].Value = Val.ToString(dtGroup.Rows[0]["CTWT"]);
                     if (isPrice)
                     {
-                        string Disc = Global.ColumnIndexToColumnLetter(dtGroup.Columns["DISC"].Ordinal + 1);
-                        string Rate = Global.ColumnIndexToColumnLetter(dtGroup.Columns["RATE"].Ordinal + 1);
-                        string Amt = Global.ColumnIndexToColumnLetter(dtGroup.Columns["AMT"].Ordinal + 1);
                         sheet.Cells[t, ColaAmount, t, ColaAmount].Value = Val.ToString(dtGroup.Rows[0]["AMT"]);
                         sheet.Cells[t, ColRate, t, ColRate].Value = Val.ToString(dtGroup.Rows[0]["RATE"]);
                         sheet.Cells[t, ColaDisc, t, ColaDisc].Value = Val.ToString(dtGroup.Rows[0]["DISC"]);
@@ -416,13 +401,9 @@ namespace BusLib
                     // exist. Otherwise the Col variables are 0.
                     if (IsBid & bidColumns)
                     {
-                        string BidDisc = Global.ColumnIndexToColumnLetter(dtGroup.Columns["BIDDISC"].Ordinal + 1);
-                        string BidRate = Global.ColumnIndexToColumnLetter(dtGroup.Columns["BIDRATE"].Ordinal + 1);
-                        string BidAmt = Global.ColumnIndexToColumnLetter(dtGroup.Columns["BIDAMT"].Ordinal + 1);
-                        string BidDif = Global.ColumnIndexToColumnLetter(dtGroup.Columns["BIDDIF"].Ordinal + 1);
-                        sheet.Cells[t, ColBidDisc, t, ColBidDisc].Value = Val.ToString(dtGroup.Rows[0]["BIDAMT"]);
+                        sheet.Cells[t, ColBidAmt, t, ColBidAmt].Value = Val.ToString(dtGroup.Rows[0]["BIDAMT"]);
                         sheet.Cells[t, ColBidRate, t, ColBidRate].Value = Val.ToString(dtGroup.Rows[0]["BIDRATE"]);
-                        sheet.Cells[t, ColBidAmt, t, ColBidAmt].Value = Val.ToString(dtGroup.Rows[0]["BIDDISC"]);
+                        sheet.Cells[t, ColBidDisc, t, ColBidDisc].Value = Val.ToString(dtGroup.Rows[0]["BIDDISC"]);
                         sheet.Cells[t, ColBidDif, t, ColBidDif].Value = Val.ToString(dtGroup.Rows[0]["BIDDIF"]);
                     }
 

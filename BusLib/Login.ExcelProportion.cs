@@ -6,7 +6,6 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using System.Windows.Forms;
 
 namespace BusLib
 {
@@ -20,8 +19,7 @@ namespace BusLib
 	    /// </summary>
 	    public void AddProportionDetail(ExcelWorksheet worksheet, DataTable pDtabGroup, string SheetName, int Row, int Column, string pStrHeader, string pStrTitle,string pStrGroupColumn, string StrStartRow,string StrEndRow,DataTable pDtabDetail)
         {
-            Color NavyBlue = Color.FromArgb(51, 164, 171);
-            Color White = Color.White;
+            Color HeaderCellColor = Color.FromArgb(51, 164, 171);
            
             string strFNT = "Calibri";
             float iFontSize = 9;
@@ -65,7 +63,6 @@ namespace BusLib
             string strColumn = Global.ColumnIndexToColumnLetter(Column);
             string strColumn1 = Global.ColumnIndexToColumnLetter(Column + 1);
             string strColumn2 = Global.ColumnIndexToColumnLetter(Column + 2);
-            string strColumn3 = Global.ColumnIndexToColumnLetter(Column + 3);
             string strColumn4 = Global.ColumnIndexToColumnLetter(Column + 4);
             string strColumn5 = Global.ColumnIndexToColumnLetter(Column + 5);
             string strColumn6 = Global.ColumnIndexToColumnLetter(Column + 6);
@@ -91,7 +88,7 @@ namespace BusLib
                 // Share of pieces divides by the Pcs cell of the totals row, which sits at
                 // startRow + group count; that equals EndRow + 1 only because exactly one row is
                 // written per group.
-                worksheet.Cells[Row1, Column + 6, Row1, Column + 6].Formula = strColumn1 + (Row1).ToString() + "/$" + strColumn1 + "$" + (Val.ToInt(startRow) + pDtabGroup.Rows.Count).ToString();
+                worksheet.Cells[Row1, Column + 6, Row1, Column + 6].Formula = strColumn1 + (Row1).ToString() + "/$" + strColumn1 + "$" + (startRow + pDtabGroup.Rows.Count).ToString();
 
                 worksheet.Cells[Row1, Column + 6, Row1, Column + 6].Style.Numberformat.Format = "0.00%";
                 Row1 += 1;
@@ -136,22 +133,22 @@ namespace BusLib
             // Header and totals rows are colored separately, and the first column is colored over
             // its full height afterwards, so group names read as row labels.
             worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Font.Bold = true;
-            worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Font.Color.SetColor(White);
+            worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Font.Color.SetColor(Color.White);
             worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Fill.PatternType = ExcelFillStyle.Solid;
-            worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Fill.PatternColor.SetColor(NavyBlue);
-            worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Fill.BackgroundColor.SetColor(NavyBlue);
+            worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Fill.PatternColor.SetColor(HeaderCellColor);
+            worksheet.Cells[Row, Column, Row + 1, Column + 6].Style.Fill.BackgroundColor.SetColor(HeaderCellColor);
 
             worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Font.Bold = true;
-            worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Font.Color.SetColor(White);
+            worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Font.Color.SetColor(Color.White);
             worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Fill.PatternType = ExcelFillStyle.Solid;
-            worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Fill.PatternColor.SetColor(NavyBlue);
-            worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Fill.BackgroundColor.SetColor(NavyBlue);
+            worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Fill.PatternColor.SetColor(HeaderCellColor);
+            worksheet.Cells[Row1, Column, Row1, Column + 6].Style.Fill.BackgroundColor.SetColor(HeaderCellColor);
 
             worksheet.Cells[Row, Column, Row1, Column].Style.Font.Bold = true;
-            worksheet.Cells[Row, Column, Row1, Column].Style.Font.Color.SetColor(White);
+            worksheet.Cells[Row, Column, Row1, Column].Style.Font.Color.SetColor(Color.White);
             worksheet.Cells[Row, Column, Row1, Column].Style.Fill.PatternType = ExcelFillStyle.Solid;
-            worksheet.Cells[Row, Column, Row1, Column].Style.Fill.PatternColor.SetColor(NavyBlue);
-            worksheet.Cells[Row, Column, Row1, Column].Style.Fill.BackgroundColor.SetColor(NavyBlue);
+            worksheet.Cells[Row, Column, Row1, Column].Style.Fill.PatternColor.SetColor(HeaderCellColor);
+            worksheet.Cells[Row, Column, Row1, Column].Style.Fill.BackgroundColor.SetColor(HeaderCellColor);
          
         }
     }
