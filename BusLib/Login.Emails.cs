@@ -45,11 +45,11 @@ namespace BusLib
                 StackFrame sf = new StackTrace(ex, true).GetFrame(0);
                 ds.DataSetName = BOConfig.DSNAME;
                 ds.Tables.Add(CreateReturnDataTable());
-                DataRow ormlogs = ds.Tables[0].NewRow();
-                ormlogs["RETURNMESSAGE"] = ex.Message + sf.GetFileLineNumber().ToString();
-                ormlogs["RETURNCODE"] = "0";
-                ormlogs["ALERTTYPECODE"] = "0";
-                ds.Tables[0].Rows.Add(ormlogs);
+                DataRow dr = ds.Tables[0].NewRow();
+                dr["RETURNMESSAGE"] = ex.Message + sf.GetFileLineNumber().ToString();
+                dr["RETURNCODE"] = "0";
+                dr["ALERTTYPECODE"] = "0";
+                ds.Tables[0].Rows.Add(dr);
                 ds.AcceptChanges();
             }
             if (ds.Tables.Count > 1)

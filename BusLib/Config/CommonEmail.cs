@@ -16,7 +16,7 @@ namespace BusLib.Config
 
 
         #endregion Declaration ...
-        #region Old Send Email code ...              
+        #region Stone Body and Send Email ...              
         /// <summary>
         /// Builds the stone summary as an HTML string made of a spacer table, a header row, one row
         /// per stone and a totals row. Any exception is swallowed and gives an empty string, and
@@ -66,37 +66,24 @@ namespace BusLib.Config
                     stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 71.0pt; border: solid #6F7FB0 1.0pt; background: #eaf1dd; padding: 3pt 5pt; text-align: center'><b>Final $/Cts</b></td>");
                     stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 73.8pt; border: solid #6F7FB0 1.0pt; background: #eaf1dd; padding: 3pt 5pt; text-align: center'><b>Final Amt $</b></td>");
                     stHtmlBody.Append("</tr>");
-                    double TotAbsCts = 0; double TotAbsVal = 0; double TotAbsDiscVal = 0;
-                    double TotAbsAmt = 0; double TotAskRap = 0;
-                    double TotAskDiscVal = 0;
-                    double TotAskDisc = 0;
-                    double RapValue = 0;
-                    double TotOriValue = 0;
+                    double TotAbsCts = 0; double TotAbsVal = 0;
+                    double TotAbsAmt = 0;
+                    double TotRapValue = 0;
+                    double AvgRapPerCts = 0;
                     double VDisc = 0;
-                    double AmtValue = 0;
                     double Disc = 0;
-                    int SrNo = 1;
                     // Column values go into the markup without HTML encoding, so a value that
                     // holds '<' or '&' changes the markup it sits in.
                     foreach (System.Data.DataRow Row in dtDiamonds.Rows)
                     {
-                        // Amt is the per-carat price times carats, for example 2,500 * 1.20 =
-                        // 3,000. It feeds only TotOriValue, which nothing reads after the loop.
-                        double Amt = Val.Val(Row["MEMOPRICEPERCARAT"]) * Val.Val(Row["CARAT"]);
                         // Weighting Rap by carats lets the later division by total carats give a
                         // carat-weighted average. Example: 1.00 ct at 5,000 and 2.00 ct at 8,000
                         // give 21,000 / 3.00 = 7,000 per carat, not the plain mean of 6,500.
-                        double _AskRap = Val.Val(Row["MEMORAPAPORT"]) * Val.Val(Row["CARAT"]);
+                        double RapValue = Val.Val(Row["MEMORAPAPORT"]) * Val.Val(Row["CARAT"]);
                         double Cts = Val.Val(Row["CARAT"]);
-                        // VAmt and IAMT both read MEMOAMOUNT, and VBid and IBid both read
-                        // MEMOPRICEPERCARAT, so each pair adds the same figure to two totals.
                         double VAmt = Val.Val(Row["MEMOAMOUNT"]);
-                        double VBid = Val.Val(Row["MEMOPRICEPERCARAT"]);
-                        double IAMT = Val.Val(Row["MEMOAMOUNT"]);
-                        double IBid = Val.Val(Row["MEMOPRICEPERCARAT"]);
                         stHtmlBody.Append("<tr style='height: 15.75pt'>");
-                        // The Sr cell shows ENTRYSRNO from the row; the SrNo counter is
-                        // incremented in the loop but never printed.
+                        // The Sr cell shows ENTRYSRNO from the row.
                         stHtmlBody.Append("<td width='40' nowrap='nowrap' valign='bottom' style='width: 35.0pt; border: solid #6F7FB0 1.0pt; border-top: none; padding: 3pt 5pt; text-align: center'><span style='font-size: 9.0pt'>" + Convert.ToString(Row["ENTRYSRNO"]) + " </span></td>");
                         stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 47.0pt; border: solid #6F7FB0 1.0pt; border-top: none; padding: 3pt 5pt; text-align: center'><span style='font-size: 9.0pt; color:#000 !important;'>" + Convert.ToString(Row["PARTYSTOCKNO"]) + "</span></td>");
                         stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 49.8pt; border: solid #6F7FB0 1.0pt; border-top: none; padding: 3pt 5pt; text-align: center'><span style='font-size: 9.0pt'>" + Convert.ToString(Row["LOCATIONNAME"]) + " </span></td>");
@@ -123,37 +110,25 @@ namespace BusLib.Config
                         stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 71.0pt; border: solid #6F7FB0 1.0pt; border-top: none; padding: 3pt 5pt; text-align: center'><span style='font-size: 9.0pt'>" + String.Format("{0:#,0.00}", Row["MEMOPRICEPERCARAT"]) + " </span></td>");
                         stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 73.8pt; border: solid #6F7FB0 1.0pt; border-top: none; padding: 3pt 5pt; text-align: center'><span style='font-size: 9.0pt'>" + String.Format("{0:#,0.00}", Row["MEMOAMOUNT"]) + " </span></td>");
                         stHtmlBody.Append("</tr>");
-                        // TotAskRap and TotAskDiscVal both take the carat-weighted Rap value of
-                        // each row and always stay equal. Only TotAskDiscVal is read after the
-                        // loop.
-                        TotAskRap += _AskRap;
-                        TotAskDiscVal += _AskRap;
-                        TotOriValue += Amt;
+                        TotRapValue += RapValue;
                         TotAbsCts += Cts;
                         TotAbsVal += VAmt;
-                        TotAbsDiscVal += VBid;
-                        TotAbsAmt += IAMT;
-                        RapValue += IBid;
-                        SrNo += 1;
+                        TotAbsAmt += VAmt;
                     }
 
                     // Divides by total carats; when every row has a carat of zero this is 0/0 and
                     // gives NaN, so the summary cells show "NaN" rather than throwing, since
                     // double division never raises.
-                    TotAskDisc = ((TotAskDiscVal / TotAbsCts));
-                    double FinDisc = (TotAbsVal / TotAbsCts);
+                    AvgRapPerCts = ((TotRapValue / TotAbsCts));
+                    double AvgAmtPerCts = (TotAbsVal / TotAbsCts);
 
                     // Percentage of the final per-carat average against the asking Rap per carat.
                     // Example: asking Rap 4,000/ct, final 3,000/ct gives (3000 - 4000) / 4000 *
                     // 100 = -25.00.
-                    Disc = (FinDisc - TotAskDisc) / TotAskDisc * 100;
+                    Disc = (AvgAmtPerCts - AvgRapPerCts) / AvgRapPerCts * 100;
                     // Uses the same MEMOAMOUNT total as Disc, because TotAbsAmt and TotAbsVal both
                     // sum MEMOAMOUNT, so VDisc and Disc come out equal for the same rows.
-                    VDisc = (Convert.ToDouble(TotAbsAmt / TotAbsCts) - TotAskDisc) / TotAskDisc * 100;
-
-                    // AmtValue is the average amount per carat, for example 21,000 / 3.00 = 7,000.
-                    // It is not written into the table.
-                    AmtValue = (Convert.ToDouble(TotAbsAmt / TotAbsCts));
+                    VDisc = (TotAbsAmt / TotAbsCts - AvgRapPerCts) / AvgRapPerCts * 100;
 
                     // The totals row must have the same number of cells, in the same order, as the
                     // header. Total carats sits under Weight, and Disc, VDisc and the total amount
