@@ -122,7 +122,7 @@ namespace BusLib
                     }
                     
 
-                    // Recounted because the removals above can shrink the column count. Every
+                    // Counted after the removals above, which can shrink the column count. Every
                     // styled range and the header loop depend on this width.
                     headerECol = price.Columns.Count;
 
