@@ -66,7 +66,7 @@ namespace BusLib.Config
                     stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 71.0pt; border: solid #6F7FB0 1.0pt; background: #eaf1dd; padding: 3pt 5pt; text-align: center'><b>Final $/Cts</b></td>");
                     stHtmlBody.Append("<td width='37' nowrap='nowrap' valign='bottom' style='width: 73.8pt; border: solid #6F7FB0 1.0pt; background: #eaf1dd; padding: 3pt 5pt; text-align: center'><b>Final Amt $</b></td>");
                     stHtmlBody.Append("</tr>");
-                    double TotAbsCts = 0; double TotAbsVal = 0;
+                    double TotAbsCts = 0;
                     double TotAbsAmt = 0;
                     double TotRapValue = 0;
                     double AvgRapPerCts = 0;
@@ -112,7 +112,6 @@ namespace BusLib.Config
                         stHtmlBody.Append("</tr>");
                         TotRapValue += RapValue;
                         TotAbsCts += Cts;
-                        TotAbsVal += VAmt;
                         TotAbsAmt += VAmt;
                     }
 
@@ -120,15 +119,14 @@ namespace BusLib.Config
                     // gives NaN, so the summary cells show "NaN" rather than throwing, since
                     // double division never raises.
                     AvgRapPerCts = ((TotRapValue / TotAbsCts));
-                    double AvgAmtPerCts = (TotAbsVal / TotAbsCts);
+                    double AvgAmtPerCts = (TotAbsAmt / TotAbsCts);
 
                     // Percentage of the final per-carat average against the asking Rap per carat.
                     // Example: asking Rap 4,000/ct, final 3,000/ct gives (3000 - 4000) / 4000 *
                     // 100 = -25.00.
                     Disc = (AvgAmtPerCts - AvgRapPerCts) / AvgRapPerCts * 100;
-                    // Uses the same MEMOAMOUNT total as Disc, because TotAbsAmt and TotAbsVal both
-                    // sum MEMOAMOUNT, so VDisc and Disc come out equal for the same rows.
-                    VDisc = (TotAbsAmt / TotAbsCts - AvgRapPerCts) / AvgRapPerCts * 100;
+                    // VDisc is taken over the same MEMOAMOUNT total as Disc, so the two are equal.
+                    VDisc = Disc;
 
                     // The totals row must have the same number of cells, in the same order, as the
                     // header. Total carats sits under Weight, and Disc, VDisc and the total amount
